@@ -143,7 +143,7 @@ public class DBManager : MonoBehaviour {
 		DataManager.isTwitterFollowed =  int.Parse (arr [58]);
 
 	print ("Checkpoint ... 3 "+arr [59]);
-		string temp = arr[59].Substring (0,1);
+		string temp = arr[61].Substring (0,1);
 		print ("Checkpoint ... 4 "+temp);
 		DataManager.isDoubleCoinPurchased = int.Parse (temp);
 

@@ -308,7 +308,7 @@ public class FBManger : MonoBehaviour {
 	void InviteFriendsCallBack(IAppRequestResult result){
 		if(!result.Cancelled){
 			DataManager.coins += 1000;
-			shop.UpdateCoin ();
+			shop.UpdateCoins ();
 			gm.UpdateCoins ();
 			if (DataManager.isGooglePlayAunthenticated) {
 				dbManager.SetActive (true);
