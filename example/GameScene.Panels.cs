@@ -217,7 +217,7 @@ partial class GameScene
 
         // Tutorial, quit, sign-in required
         GameObject tu = Build.Obj("tutorialUI", canvas, false);
-        tu.AddComponent<Tutorial>().gm = gm; Img("tutorialPanelImage", tu);
+        tu.AddComponent<Tutorial>().gm = gm; Img("tutorialPanelImage", tu); Build.Text("txtTutorial", tu, "Tap to turn the ball. Pass close to the trees.");
         gm.tutorialUI = tu;
         GameObject qu = Build.Obj("quitApplicationUI", canvas, false);
         ExitApplication ex = qu.AddComponent<ExitApplication>();

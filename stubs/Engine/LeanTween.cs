@@ -106,7 +106,10 @@ public partial class LeanTween
     internal static void Tick()
     {
         foreach (var d in tweens.ToArray())
-            if (!d.done) d.Step(d.estimated ? Time.unscaledDeltaTime : Time.deltaTime);
+        {
+            try { if (!d.done) d.Step(d.estimated ? Time.unscaledDeltaTime : Time.deltaTime); }
+            catch (Exception e) { UnityEngine.Engine.Fail(e, "LeanTween " + d.id); }
+        }
     }
 
     internal static void ResetAll()

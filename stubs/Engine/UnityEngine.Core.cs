@@ -86,9 +86,25 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is UI.Graphic || c is UI.Button) MakeRect();
             Attach(c);
             if (c is MonoBehaviour && activeInHierarchy) Engine.Activate(this);
             return c;
+        }
+
+        // UI components need a RectTransform, as in Unity: the plain Transform is swapped for one in place.
+        void MakeRect()
+        {
+            if (tr is RectTransform) return;
+            Transform old = tr;
+            var r = new RectTransform { go = this, order = old.order, p = old.p };
+            r.CopyLocal(old);
+            r.children.AddRange(old.children);
+            foreach (Transform c in r.children) c.p = r;
+            if (old.p is not null) old.p.children[old.p.children.IndexOf(old)] = r;
+            comps[comps.IndexOf(old)] = r;
+            tr = r;
+            old.destroyed = true;
         }
 
         public T GetComponent<T>()
@@ -96,7 +112,6 @@ namespace UnityEngine
             foreach (Component c in comps) if (c is T t && !c.destroyed) return t;
             return default;
         }
-        public Component GetComponent(Type type) => comps.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         public T[] GetComponents<T>() => comps.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T[] GetComponentsInChildren<T>()
         {
@@ -134,7 +149,7 @@ namespace UnityEngine
         internal virtual void Cloned(Component original) { }
     }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform p;
         internal readonly List<Transform> children = new List<Transform>();
@@ -145,7 +160,6 @@ namespace UnityEngine
         public Transform parent { get => p; set => SetParent(value, true); }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public Vector3 lossyScale => p is null ? localScale : Vector3.Scale(p.lossyScale, localScale);
         public Vector3 position

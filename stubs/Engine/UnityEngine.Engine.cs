@@ -378,7 +378,6 @@ namespace UnityEngine
         {
             var g = src.transform is RectTransform ? new GameObject(src.name, typeof(RectTransform)) : new GameObject(src.name);
             g.tag = src.tag;
-            g.keep = false;
             g.SetActive(src.activeSelf);
             g.transform.CopyLocal(src.transform);
             map[src] = g;
