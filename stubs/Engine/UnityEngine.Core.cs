@@ -293,7 +293,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Vector3 center;
     }
 
     public class SphereCollider : Collider
@@ -327,9 +326,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
+            new Sprite { texture = texture, name = texture?.name ?? "" };
     }
 
     public class Renderer : Component

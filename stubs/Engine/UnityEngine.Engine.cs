@@ -420,7 +420,7 @@ namespace UnityEngine
 
         static Shape ShapeOf(Collider c)
         {
-            Vector3 s = c.transform.lossyScale, p = c.transform.position + Vector3.Scale(c.center, s);
+            Vector3 s = c.transform.lossyScale, p = c.transform.position;
             var sh = new Shape { c = c, x = p.x, y = p.y };
             if (c is SphereCollider sc)
             {
@@ -435,7 +435,7 @@ namespace UnityEngine
             return sh;
         }
 
-        static bool Overlap(Shape a, Shape b)
+        static bool Overlap(in Shape a, in Shape b)
         {
             if (a.round && b.round)
             {
@@ -443,20 +443,23 @@ namespace UnityEngine
                 return dx * dx + dy * dy < r * r;
             }
             if (!a.round && !b.round) return Math.Abs(a.x - b.x) < a.hx + b.hx && Math.Abs(a.y - b.y) < a.hy + b.hy;
-            if (a.round) (a, b) = (b, a);
-            float qx = Math.Clamp(b.x, a.x - a.hx, a.x + a.hx), qy = Math.Clamp(b.y, a.y - a.hy, a.y + a.hy);
-            return (b.x - qx) * (b.x - qx) + (b.y - qy) * (b.y - qy) < b.hx * b.hx;
+            Shape box = a.round ? b : a, ball = a.round ? a : b;
+            float qx = Math.Clamp(ball.x, box.x - box.hx, box.x + box.hx), qy = Math.Clamp(ball.y, box.y - box.hy, box.y + box.hy);
+            return (ball.x - qx) * (ball.x - qx) + (ball.y - qy) * (ball.y - qy) < ball.hx * ball.hx;
         }
 
         static bool On(Collider c) => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
 
         static void Physics()
         {
-            var shapes = colliders.Where(On).Select(ShapeOf).OrderBy(s => s.x - s.hx).ToList();
+            var all = colliders.Where(On).Select(ShapeOf).ToList();
+            bool alongY = all.Count > 0 && all.Max(s => s.y) - all.Min(s => s.y) > all.Max(s => s.x) - all.Min(s => s.x);
+            Func<Shape, float> lo = alongY ? s => s.y - s.hy : s => s.x - s.hx, hi = alongY ? s => s.y + s.hy : s => s.x + s.hx;
+            var shapes = all.OrderBy(lo).ToArray();
             var now = new HashSet<long>();
             var enters = new List<(long key, Collider a, Collider b)>();
-            for (int i = 0; i < shapes.Count; i++)
-                for (int j = i + 1; j < shapes.Count && shapes[j].x - shapes[j].hx < shapes[i].x + shapes[i].hx; j++)
+            for (int i = 0; i < shapes.Length; i++)
+                for (int j = i + 1; j < shapes.Length && lo(shapes[j]) < hi(shapes[i]); j++)
                 {
                     Collider a = shapes[i].c, b = shapes[j].c;
                     if (!a.isTrigger && !b.isTrigger || ReferenceEquals(a.gameObject, b.gameObject)) continue;

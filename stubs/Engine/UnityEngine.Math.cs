@@ -83,7 +83,7 @@ namespace UnityEngine
             }
         }
 
-        static float Deg(double r) { double d = r * 180 / Math.PI % 360; return (float)(d < 0 ? d + 360 : d); }
+        static float Deg(double r) { double d = Math.Round(r * 180 / Math.PI, 4) % 360; return (float)((d < 0 ? d + 360 : d) + 0.0); }
     }
 
     public struct Color
