@@ -761,9 +761,9 @@ public class GameManager : MonoBehaviour {
 			customizeWindow.GetComponent<Customize>().Initialize();
 			customizeWindow2.SetActive(true);
 			menuUI.SetActive(false);
-			// With trees entry 5 at 0, a rewarded video is preloaded; videoAdStatus 2 marks it as
-			// requested from customize, 1 from the shop.
-			if(DataManager.arrTreesActivated[5] == 0)
+			// With tree 5 still locked (entry below 0), a rewarded video is preloaded; videoAdStatus 2
+			// marks it as requested from customize, 1 from the shop.
+			if(DataManager.arrTreesActivated[5] < 0)
 			{
 				DataManager.videoAdStatus = 2;
 				AdManager.Instance.RequestRewardBasedVideo();

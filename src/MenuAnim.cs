@@ -102,7 +102,7 @@ public class MenuAnim : MonoBehaviour
 			if (DataManager.isMenuAnimRunningFirstTime)
 			{
 				// Stops every running tween in the scene, not only the logo fade, so the
-				// completion chain that reveals the buttons never fires.
+				// buttons are revealed here instead of by the completion chain.
 				LeanTween.cancelAll ();
 				if (mountain) {
 					mountain.SetActive (false);
@@ -113,6 +113,7 @@ public class MenuAnim : MonoBehaviour
 
 				whiteLogo.SetActive (false);
 				DataManager.isMenuAnimRunningFirstTime = false;
+				OnCompleteMountainMove ();
 			}
 		}
 	}
