@@ -109,6 +109,7 @@ partial class GameScene
         cz.treeSelectionTick = Build.SpriteObj("treeSelectionTick", cz.treeContainer).gameObject;
         GameObject center = Build.Obj("CenterCollider", cw2);
         center.tag = "CenterCollider";
+        center.transform.localPosition = new Vector3(0, 0, 1); // behind the items, so a tap on the centred one reaches it
         BoxCollider cc = center.AddComponent<BoxCollider>();
         cc.size = new Vector3(0.2f, 0.2f, 1); cc.isTrigger = true;
         gm.customizeWindow = cw; gm.customizeWindow2 = cw2;
@@ -168,6 +169,7 @@ partial class GameScene
             fbContainer.transform.localPosition = Vector3.zero;
         }
         fbm.gm = gm; fbm.dbManager = database; fbm.shop = shop;
+        menuAnim.fbLoginButton.GetComponent<Button>().onClick.AddListener(fbm.LoginFB); // after FacebookLogin (shows the holder): logs in
         Build.Button("btnInvite", shopObj, fbm.InviteFiends);
         gm.fbHolder = fbHolder; gm.fbContainer = fbContainer;
 

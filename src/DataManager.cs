@@ -258,8 +258,8 @@ public class DataManager : MonoBehaviour {
 	public static bool isInterstitialShowedFirstTime = false;
 
 	/// <summary>
-	/// Resets only the session flags and the snowMan reference. Scores, coins, unlocks and settings
-	/// are left unchanged, so call LoadData to restore the persisted state.
+	/// Resets only the session flags, the sign-in attempts and the snowMan reference. Scores, coins,
+	/// unlocks and settings are left unchanged, so call LoadData to restore the persisted state.
 	/// </summary>
 	public static void ResetDefaultValues(){
 
@@ -302,6 +302,8 @@ public class DataManager : MonoBehaviour {
 		isHomeClicked = false;
 
 		isSignRequiredUIOpened = false;
+
+		loginAttempt = 0;
 
 	}
 
