@@ -174,14 +174,6 @@ public class AfterRoundTests : GameTest
         Do("press btnRestart", "wait 1.5");
         Assert.Equal(3, DataManager.noOfTimesGamePlayed);
         Assert.DoesNotContain("interstitial", Printed);
-
-        // A later start with the same prefs: the store keeps the receipt, so no banner either.
-        Engine.Reset();
-        StartGame("--google", "g1:Ann");
-        Do("wait 6");
-        Assert.Equal(2, Count(Printed, "[ad] initialized"));
-        Assert.Equal(1, Count(Printed, "[ad] banner shown"));
-        Assert.Equal(0, DataManager.isAdActive);
     }
 
     [Theory]

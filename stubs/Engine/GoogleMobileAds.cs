@@ -25,7 +25,7 @@ namespace GoogleMobileAds.Api
         {
             if (!StandInAds.FailLoads) return true;
             Console.WriteLine($"[ad] {kind} failed to load");
-            failed?.Invoke(sender, new AdFailedToLoadEventArgs { Message = "No fill" });
+            failed?.Invoke(sender, new AdFailedToLoadEventArgs());
             return false;
         }
     }
@@ -45,16 +45,9 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition { Bottom }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
+    public class AdFailedToLoadEventArgs : EventArgs { }
 
-    public class Reward : EventArgs
-    {
-        public string Type { get; set; }
-        public double Amount { get; set; }
-    }
+    public class Reward : EventArgs { }
 
     public class BannerView
     {
@@ -151,7 +144,7 @@ namespace GoogleMobileAds.Api
             loaded = false;
             Console.WriteLine("[ad] rewarded video shown");
             OnAdStarted?.Invoke(this, EventArgs.Empty);
-            OnAdRewarded?.Invoke(this, new Reward { Type = "reward", Amount = 1 });
+            OnAdRewarded?.Invoke(this, new Reward());
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -368,9 +368,8 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
     }
 
     public class RuntimeAnimatorController : Object { }
@@ -378,10 +377,7 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController;
-        Dictionary<string, int> ints = new Dictionary<string, int>();
-        public void SetInteger(string name, int value) { ints[name] = value; }
-        public int GetInteger(string name) => ints.TryGetValue(name, out int v) ? v : 0;
-        internal override void Cloned(Component original) { ints = new Dictionary<string, int>(((Animator)original).ints); }
+        public void SetInteger(string name, int value) { }
     }
 
     public class Light : Behaviour
@@ -405,25 +401,21 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool isPlaying { get; private set; }
 
         string Clip => clip is null ? "(none)" : clip.name;
 
         public void Play()
         {
-            isPlaying = true;
             Engine.Print(loop ? "[music] play " + Clip : "[sound] " + Clip);
         }
 
         public void Pause()
         {
-            isPlaying = false;
             if (loop) Engine.Print("[music] pause " + Clip);
         }
 
         public void Stop()
         {
-            isPlaying = false;
             if (loop) Engine.Print("[music] stop " + Clip);
         }
     }
