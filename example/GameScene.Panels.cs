@@ -99,9 +99,8 @@ partial class GameScene
         cz.bigBallTick = Img("bigBallTick", cz.bigBall, false); cz.bigBallLock = Img("bigBallLock", cz.bigBall, false); cz.bigBallNew = Img("bigBallNew", cz.bigBall, false);
         cz.bigTree = Img("bigTree", cw, false); cz.bigTreeSprites = Build.Sprites("bigTree", 9);
         cz.bigTreeTick = Img("bigTreeTick", cz.bigTree, false); cz.bigTreeLock = Img("bigTreeLock", cz.bigTree, false); cz.bigTreeNew = Img("bigTreeNew", cz.bigTree, false);
-        GameObject cam = Camera.main != null ? Camera.main.gameObject : null;
-        GameObject cw2 = Build.Obj("customizeWindow2", cam, false, 0, -2);
-        if (cam != null) cw2.transform.localPosition = new Vector3(0, -2, 10);
+        GameObject cw2 = Build.Obj("customizeWindow2", Camera.main.gameObject, false);
+        cw2.transform.localPosition = new Vector3(0, -2, 10);
         cz.ballContainer = Build.Obj("ballContainer", cw2, false); cz.treeContainer = Build.Obj("treeContainer", cw2, false);
         cz.balls = Items("ball", 6, cz.ballContainer, (go, i, l, n) => { Ball b = go.AddComponent<Ball>(); b.index = i; b.customize = cz; b.lockObject = l; b.newObject = n; });
         cz.trees = Items("tree", 9, cz.treeContainer, (go, i, l, n) => { Tree t = go.AddComponent<Tree>(); t.index = i; t.customize = cz; t.lockObject = l; t.newObject = n; });
