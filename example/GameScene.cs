@@ -122,6 +122,7 @@ partial class GameScene
         GameObject popup = new GameObject("popupScore", typeof(RectTransform));
         popup.transform.SetParent(prefabs.transform, false);
         popup.AddComponent<Text>();
+        popup.AddComponent<Fly>();
         return popup;
     }
 

@@ -82,6 +82,7 @@ public static class Program
             case "key": Engine.KeyDown(Enum.Parse<KeyCode>(w[1])); Engine.Frame(); break;
             case "wait": Engine.Run(F(w[1])); break;
             case "show": Console.Write(Show()); break;
+            case "google": (StandInAccounts.GoogleId, StandInAccounts.GoogleName) = Account(w[1]); break;
             case "quit": Application.Quit(); break;
             default: Console.WriteLine("unknown command " + w[0]); break;
         }

@@ -19,7 +19,7 @@ public class Coin : MonoBehaviour {
 
 	void Update(){
 
-		if (DataManager.isSpeedBreakerMode && player != null) {
+		if (DataManager.isSpeedBreakerMode && player != null && !DataManager.isGameOver && !DataManager.isPaused) {
 			if (Vector3.Distance (transform.position, player.transform.position) < magnetRange) {
 				transform.position = Vector3.MoveTowards (transform.position, player.transform.position, magnetSpeed * Time.deltaTime);
 			}

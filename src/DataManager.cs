@@ -258,7 +258,7 @@ public class DataManager : MonoBehaviour {
 	public static bool isInterstitialShowedFirstTime = false;
 
 	/// <summary>
-	/// Resets only the session flags, the sign-in attempts and the snowMan reference. Scores, coins,
+	/// Resets only the session flags, the sign-in attempts, the database start flag and the snowMan reference. Scores, coins,
 	/// unlocks and settings are left unchanged, so call LoadData to restore the persisted state.
 	/// </summary>
 	public static void ResetDefaultValues(){
@@ -304,6 +304,8 @@ public class DataManager : MonoBehaviour {
 		isSignRequiredUIOpened = false;
 
 		loginAttempt = 0;
+
+		isDBStartCalled = false;
 
 	}
 

@@ -259,6 +259,19 @@ public class GameManager : MonoBehaviour {
 			yield return new WaitForSeconds(1.0f);
 			if(DataManager.isGameOver == false && player.GetComponent<Player>().isGameStarted == true){
 				noOfSeconds++;
+				if(noOfSeconds == dayModeTimeSeconds){
+					DataManager.gameModeState = 1;
+					ChangeToEveningMode();
+				}
+				else if(noOfSeconds == eveningModeTimeSeconds){
+					DataManager.gameModeState = 2;
+					ChangeToNightMode();
+				}
+				else if(noOfSeconds == nightModeTimeSeconds){
+					DataManager.gameModeState = 0;
+					ChangeToNormalMode();
+					noOfSeconds = 0;
+				}
 			}
 			// Seconds only count while playing; the coroutine stops at game over so
 			// StartNightModeTimer or Pause can start a fresh one.

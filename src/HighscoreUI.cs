@@ -167,9 +167,9 @@ public class HighscoreUI : MonoBehaviour {
             this.btnFBLogin.SetActive(false);
             this.container.SetActive(true);
 
-            this.GetFriendsPlayingThisGame();
-
             this.fbManager.ReloadFB();
+
+            this.GetFriendsPlayingThisGame();
         }
     }
 

@@ -130,6 +130,7 @@ public class PanelLevelComplete : MonoBehaviour {
 			if (AdManager.Instance.isInterstitialAdLoaded ()) 
 			{
 				AdManager.Instance.ShowInterstitial ();
+				StartCoroutine(CheckInterstitialStruck());
 				yield break;
 			}
 

@@ -210,6 +210,10 @@ public class Player : MonoBehaviour
         if (DataManager.isResumed == true)
         {
             DataManager.isResumed = false;
+            if (!isStartTimerRunning)
+            {
+                StartCoroutine(StartTimer());
+            }
             return;
         }
         if (DataManager.isGameOver || !isGameStarted || DataManager.isPaused)
@@ -387,6 +391,7 @@ public class Player : MonoBehaviour
 
     IEnumerator StartTimer()
     {
+        isStartTimerRunning = true;
         while (!DataManager.isGameOver)
         {
             yield return new WaitForSeconds(0.5f);
@@ -400,6 +405,7 @@ public class Player : MonoBehaviour
             }
 
         }
+        isStartTimerRunning = false;
 
     }
 
@@ -407,6 +413,7 @@ public class Player : MonoBehaviour
 
 
     float localTimer;
+    bool isStartTimerRunning;
     float speedIncreaseTimer = 0;
 
     int noOfTimeSpeedIncreased = 0;

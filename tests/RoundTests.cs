@@ -82,6 +82,7 @@ public class RoundTests : GameTest
         Assert.Contains("text txtMsg: " + gm.txtMsg.text + "\n", Screen);
         Assert.Contains(gm.txtMsg.text, gm.messages);
         Zigzag(3);
+        Assert.DoesNotContain("popupScore", Screen);
         Assert.Equal(0, DataManager.ballState);
         int score = DataManager.score;
         Tree(0.4f);
@@ -123,6 +124,20 @@ public class RoundTests : GameTest
         Assert.Equal(0, snowman.x);
         Assert.DoesNotContain(Trees, t => t.transform.position.y > snowman.y - 1 && t.transform.position.y < snowman.y + 2);
         Assert.Contains(Trees, t => t.transform.position.y < snowman.y - 1);
+    }
+
+    [Fact]
+    public void SixtySecondsOfPlayTurnTheGroundsToEveningOneHundredTwentyToNightAndOneHundredEightyBackToDay()
+    {
+        StartRun();
+        foreach (var (state, material) in new[] { (1, 6), (2, 7), (0, DataManager.activeBGIndex) })
+        {
+            Zigzag(state == 1 ? 64 : 60);
+            Assert.False(DataManager.isGameOver);
+            Assert.Equal(state, DataManager.gameModeState);
+            GameObject newest = (GameObject)DataManager.queueGrounds.ToArray().Last();
+            Assert.Same(gm.bgMaterials[material], newest.GetComponent<MeshRenderer>().sharedMaterial);
+        }
     }
 
     [Theory]
@@ -210,17 +225,29 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void PauseFreezesTheBallAndATapResumesIt()
+    public void PauseFreezesTheBallAndMagnetCoinsAndATapResumesTheBallAndItsClock()
     {
         StartRun();
-        Do("press btnPause");
+        Do("press btnCoinMagnet", "press btnPause");
         Vector3 at = ball.transform.position;
+        GameObject coin = Put(gm.coinAnim, -1.5f, -1f);
+        Vector3 coinAt = coin.transform.position;
         Do("wait 2.5");
         Assert.Equal(at, ball.transform.position);
+        Assert.Equal(coinAt, coin.transform.position);
         Assert.Equal(0, DataManager.score);
         Assert.Contains("text txtTapToContinue: Tap to continue\n", Screen);
         Do("tap 540 960", "wait 0.2");
         Assert.True(ball.transform.position.y < at.y);
         Assert.Contains("button btnPause", Screen);
+        Zigzag(4);
+        Assert.Equal(2, DataManager.score);
+        Tree(0.4f);
+        Do("wait 0.1");
+        Tree(0.4f);
+        Do("wait 0.1");
+        Assert.Equal(2, DataManager.nofTreesPassed);
+        Zigzag(3);
+        Assert.Equal(1, DataManager.nofTreesPassed);
     }
 }

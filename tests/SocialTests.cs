@@ -39,25 +39,26 @@ public class SocialTests : GameTest
         Do("wait 6", "press btnGoogleLogin");
         Assert.False(DataManager.isGooglePlayAunthenticated);
         Assert.Contains("button btnGoogleLogin\n", Screen);
-        (StandInAccounts.GoogleId, StandInAccounts.GoogleName) = ("g1", "Ann");
-        Do("press btnGoogleLogin");
+        Do("google g1:Ann", "press btnGoogleLogin");
         Assert.True(DataManager.isGooglePlayAunthenticated);
         Assert.Equal("Ann", DataManager.googleName);
         Assert.DoesNotContain("btnGoogleLogin", Screen);
     }
 
     [Fact]
-    public void TheSignInPanelReloadsTheSplashAndSignsIn()
+    public void TheSignInPanelReloadsTheSplashSignsInAndLoadsTheServerLine()
     {
         StartGame();
-        Do("wait 6", "press btnShop");
-        (StandInAccounts.GoogleId, StandInAccounts.GoogleName) = ("g1", "Ann");
-        Do("press btnSignIn", "wait 6");
+        int coins = DataManager.coins;
+        DataManager.coins = 4321;
+        SaveLines("1:Ann:8");
+        DataManager.coins = coins;
+        Do("wait 6", "press btnShop", "google g1:Ann", "press btnSignIn", "wait 6");
         Assert.Equal("Game", Engine.SceneName);
         Assert.True(DataManager.isGooglePlayAunthenticated);
         Assert.Equal("g1", DataManager.googleID);
         Do("press btnShop");
-        Assert.Contains("button btnShopBack\n", Screen);
+        Assert.Contains("text shopTxtCoins: 4321\n", Screen);
     }
 
     [Fact]
@@ -122,15 +123,13 @@ public class SocialTests : GameTest
     }
 
     [Fact]
-    public void TheFriendsTabOffersLoginThenListsBestFirstWithYouAndCutNames()
+    public void TheFriendsTabLogsInThenListsBestFirstWithYouAndCutNames()
     {
         StartAsAnn(new[] { "2:Bob", "3:Maximilian Alexander" }, "2:Bob:5", "3:Max:12");
         Do("press btnTopRoll");
         Assert.Contains("button btnHighscoreFBLogin\n", Screen);
         Assert.Empty(Rows("highscoreBox"));
-        Do("press btnHighscoreBack");
-        Login();
-        Do("press btnTopRoll", "wait 0.2");
+        Do("press btnHighscoreFBLogin", "wait 0.2");
         Assert.Equal(new[] { "1. Maximilian Alexa... 12", "2. Bob 5", "3. You 0" }, Rows("highscoreBox"));
     }
 

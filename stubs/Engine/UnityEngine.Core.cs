@@ -402,10 +402,12 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
 
+        bool played;
         string Clip => clip is null ? "(none)" : clip.name;
 
         public void Play()
         {
+            played = true;
             Engine.Print(loop ? "[music] play " + Clip : "[sound] " + Clip);
         }
 
@@ -417,6 +419,8 @@ namespace UnityEngine
         public void Stop()
         {
             if (loop) Engine.Print("[music] stop " + Clip);
+            else if (played) Engine.Print("[sound] stop " + Clip);
+            played = false;
         }
     }
 
