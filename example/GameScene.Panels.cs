@@ -147,26 +147,15 @@ partial class GameScene
         pm.msgContainer = msg;
         gm.shopUI = shopObj;
 
-        // Facebook holder: kept across loads (DontDestroyOnLoad in its Awake), so a later load reuses it
-        FBManger fbm = FBManger.Instance;
-        GameObject fbHolder, fbContainer;
-        if (fbm == null)
-        {
-            fbHolder = Build.Obj("fbHolder");
-            fbm = fbHolder.AddComponent<FBManger>();
-            fbm.profilePic = Build.Image("fbProfilePic", fbHolder); fbm.profileName = Build.Text("fbProfileName", fbHolder);
-            fbm.fbButton = Build.Button("btnFBConnect", fbHolder, fbm.LoginFB);
-            fbContainer = Build.Obj("fbContainer", fbHolder);
-            fbm.fbBG = Img("fbBG", fbContainer, false); fbm.profilePic2 = Build.Image("fbProfilePic2", fbContainer, false);
-            fbm.profileName2 = Build.Text("fbProfileName2", fbContainer, "", false); fbm.txtScore = Build.Text("fbTxtScore", fbContainer, "", false);
-            fbm.defaultProfilePic = Build.Sprite("defaultProfilePic");
-        }
-        else
-        {
-            fbHolder = fbm.gameObject;
-            fbContainer = fbm.fbBG.transform.parent.gameObject;
-            fbContainer.transform.localPosition = Vector3.zero;
-        }
+        // Facebook holder (its Awake keeps it across loads; a later load's holder replaces it)
+        GameObject fbHolder = Build.Obj("fbHolder");
+        FBManger fbm = fbHolder.AddComponent<FBManger>();
+        fbm.profilePic = Build.Image("fbProfilePic", fbHolder); fbm.profileName = Build.Text("fbProfileName", fbHolder);
+        fbm.fbButton = Build.Button("btnFBConnect", fbHolder, fbm.LoginFB);
+        GameObject fbContainer = Build.Obj("fbContainer", fbHolder);
+        fbm.fbBG = Img("fbBG", fbContainer, false); fbm.profilePic2 = Build.Image("fbProfilePic2", fbContainer, false);
+        fbm.profileName2 = Build.Text("fbProfileName2", fbContainer, "", false); fbm.txtScore = Build.Text("fbTxtScore", fbContainer, "", false);
+        fbm.defaultProfilePic = Build.Sprite("defaultProfilePic");
         fbm.gm = gm; fbm.dbManager = database; fbm.shop = shop;
         menuAnim.fbLoginButton.GetComponent<Button>().onClick.AddListener(fbm.LoginFB); // after FacebookLogin (shows the holder): logs in
         Build.Button("btnInvite", shopObj, fbm.InviteFiends);
@@ -230,7 +219,7 @@ partial class GameScene
         Build.Button("btnSignIn", si, gm.ReloadForSignIn); Build.Button("btnSignInClose", si, gm.CloseloginRequiredUI);
         gm.signInRequiredUI = si;
 
-        // AdManager: kept across loads like the Facebook holder; a later load re-points it
+        // AdManager: kept across loads (DontDestroyOnLoad in its Awake); a later load re-points it
         AdManager ad = AdManager.Instance != null ? AdManager.Instance : Build.Add<AdManager>("AdManager");
         ad.gm = gm; ad.shop = shop; ad.customize = cz;
     }

@@ -30,6 +30,7 @@ public class AdManager : MonoBehaviour {
 
     bool isVideoAdStartedPlaying;
     bool isVideoAdClosed;
+    bool isInterstitialClosed;
 
 
     public static string OutputMessage
@@ -155,6 +156,11 @@ public class AdManager : MonoBehaviour {
 
         this.rewardBasedVideo.LoadAd(this.CreateAdRequest(), DataManager.videoAddID);
         
+        // Removed first so the shared instance holds one subscription of each handler.
+        rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
+        rewardBasedVideo.OnAdStarted -= this.HandleRewardBasedVideoStartPlaying;
+        rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
+        rewardBasedVideo.OnAdClosed -= this.HandleRewardBasedVideoClosed;
         rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
         rewardBasedVideo.OnAdStarted += this.HandleRewardBasedVideoStartPlaying;
         rewardBasedVideo.OnAdRewarded += this.HandleRewardBasedVideoRewarded;
@@ -224,13 +230,13 @@ public class AdManager : MonoBehaviour {
     public void HandleInterstitialFailedToLoad (object sender, AdFailedToLoadEventArgs args)
     {
         // Both a failed load and a closed interstitial restart the game, so play continues either
-        // way.
-        gm.Restart();
+        // way; Update does the restart on the main thread.
+        isInterstitialClosed = true;
     }
 
     public void HandleInterstitialClosed(object sender, EventArgs args)
     {
-        gm.Restart();
+        isInterstitialClosed = true;
     }
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
@@ -244,6 +250,11 @@ public class AdManager : MonoBehaviour {
     /// </summary>
     public void Update()
     {
+        if (isInterstitialClosed)
+        {
+            isInterstitialClosed = false;
+            gm.Restart();
+        }
         if (isVideoAdStartedPlaying && isVideoAdClosed)
         {
             // revive

@@ -550,6 +550,8 @@ public class Customize : MonoBehaviour
     /// </summary>
     private System.Collections.IEnumerator ShowVideoAd()
     {
+        // The tree tapped for the video, kept while polling in case another item is selected.
+        int videoIndex = selectedIndex;
         noOfAttempt = 0;
         while (true)
         {
@@ -571,13 +573,13 @@ public class Customize : MonoBehaviour
         DataManager.videoAwarded = false;
         // Tree 5 is reported as status 2, while higher trees pass their own index, so status
         // values 2 and 6..8 identify which tree the reward unlocks.
-        if (selectedIndex == 5)
+        if (videoIndex == 5)
         {
             DataManager.videoAdStatus = 2;
         }
-        else if (selectedIndex > 5)
+        else if (videoIndex > 5)
         {
-            DataManager.videoAdStatus = selectedIndex;
+            DataManager.videoAdStatus = videoIndex;
         }
         AdManager.Instance.ShowRewardBasedVideo();
     }

@@ -42,7 +42,7 @@ public class DBManager : MonoBehaviour {
 			DataManager.speedBreakerInHand + "," + DataManager.isVibtateActive + "," + DataManager.isMuteMusic + "," + DataManager.isMuteSound
 			 + "," + DataManager.isNightModeActive + "," + DataManager.isAdActive + "," + DataManager.playerRating + "," + DataManager.isPlayerRated + 
 			"," + DataManager.activeShopPanelIndex + "," + DataManager.magnetProgressIndex + "," + DataManager.superBallProgressIndex
-			+ "," + DataManager.isFBInviteComplete + "," + DataManager.isFacebookLiked + "," + DataManager.isYouTubeSubscribed + "," + DataManager.isTwitterFollowed + "," + DataManager.googleName + "," + DataManager.fbName +
+			+ "," + DataManager.isFBInviteComplete + "," + DataManager.isFacebookLiked + "," + DataManager.isYouTubeSubscribed + "," + DataManager.isTwitterFollowed + "," + DataManager.googleName.Replace (",", " ") + "," + DataManager.fbName.Replace (",", " ") +
 			"," + DataManager.isDoubleCoinPurchased;
 
 		return data;
@@ -64,7 +64,12 @@ public class DBManager : MonoBehaviour {
 
 				using(WWW web2 = new WWW(DataManager.dataServerAddress+"get-data",form2)){
 					yield return web2;
-					SplitDataAndSave (web2.text);
+					// A failed request or an error body lacks the line's 62 fields: local data is used instead.
+					if (web2.text.Split (',').Length >= 62) {
+						SplitDataAndSave (web2.text);
+					} else {
+						LoadLocalData ();
+					}
 				}
 
 			}else {
@@ -169,7 +174,8 @@ public class DBManager : MonoBehaviour {
 
 		print (temp);
 
-		TimeSpan ts = currentDate.Subtract (lastDate);
+		// Calendar days between the two dates, whatever the hours.
+		TimeSpan ts = currentDate.Date.Subtract (lastDate.Date);
 
 		if (ts.Days == 1) {
 			DataManager.noOfDaysPlayedContinuously += 1;
@@ -193,8 +199,9 @@ public class DBManager : MonoBehaviour {
 		string data = CreateSaveString ();
 		form.AddField ("data", data);
 
-		WWW web = new WWW(DataManager.dataServerAddress+"save-data",form);
-		yield return web;
+		using(WWW web = new WWW(DataManager.dataServerAddress+"save-data",form)){
+			yield return web;
+		}
 	}
 
 	public void UpdateDataToServer(){
@@ -207,8 +214,9 @@ public class DBManager : MonoBehaviour {
 		string data = CreateSaveString ();
 		form.AddField ("data", data);
 
-		WWW web = new WWW(DataManager.dataServerAddress+"update-data",form);
-		yield return web;
+		using(WWW web = new WWW(DataManager.dataServerAddress+"update-data",form)){
+			yield return web;
+		}
 	}
 
 	public void LoadLocalData(){

@@ -546,12 +546,12 @@ public class DataManager : MonoBehaviour {
 		// branch below resets the streak to 1. ToString and TryParse both use the current culture.
 		DateTime.TryParse(lastPlayedDate, out _last);
 
-		TimeSpan _difference = _now.Subtract(_last);
+		TimeSpan _difference = _now.Date.Subtract(_last.Date);
 
-		// Days counts whole 24-hour periods, not calendar days. With the last play at 22:00 and
-		// now 08:00 the next day, the gap is 10 hours, Days is 0 and nothing changes. A gap of 30
-		// hours gives 1, so the streak goes up by one. A gap of 50 hours gives 2, so the streak
-		// resets to 1. When Days is 0 or negative, lastPlayedDate is not moved forward.
+		// Days counts calendar days, whatever the hours. With the last play at 22:00 and now 08:00
+		// the next day, Days is 1, so the streak goes up by one. Two or more days later Days is 2
+		// or more, so the streak resets to 1. On the same day Days is 0 and lastPlayedDate is not
+		// moved forward.
 		if(_difference.Days == 1){
 
 

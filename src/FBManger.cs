@@ -28,6 +28,11 @@ public class FBManger : MonoBehaviour {
 			DontDestroyOnLoad(this.gameObject);
 			created = true;
 			Instance = this;
+		} else {
+			// A later load of the scene brings a new copy wired to its objects: it replaces the kept one.
+			Destroy (Instance.gameObject);
+			DontDestroyOnLoad(this.gameObject);
+			Instance = this;
 		}
 	}
 
@@ -76,6 +81,9 @@ public class FBManger : MonoBehaviour {
 	List<object> facebookFriends;
 	void GetFriendsID(IGraphResult result){
 		IDictionary yourData = Json.Deserialize (result.RawResult) as IDictionary;
+		if (yourData == null || yourData ["data"] == null) {
+			return;
+		}
 		List<object> FBListIds = (List<object>)yourData["data"];
 
 		frinedsID = DataManager.facebookID + ",";
@@ -306,7 +314,7 @@ public class FBManger : MonoBehaviour {
 	}
 
 	void InviteFriendsCallBack(IAppRequestResult result){
-		if(!result.Cancelled){
+		if(!result.Cancelled && result.Error == null){
 			DataManager.coins += 1000;
 			shop.UpdateCoins ();
 			gm.UpdateCoins ();

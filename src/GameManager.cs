@@ -127,6 +127,7 @@ public class GameManager : MonoBehaviour {
 	private int superBallActiveSeconds;
 	private bool isBlinkingButton;
 	private int speedBreakerActiveSeconds;
+	private bool isSuperballTimerRunning, isSpeedBreakerTimerRunning;
 	void FillMessages()
 	{
 		messages = new string[11];
@@ -826,8 +827,8 @@ public class GameManager : MonoBehaviour {
 			{
 				player.GetComponent<Player>().redTrail.SetActive(true);
 			}
-			// The isSnowGenerationTimer and isTimerRunning flags guard against starting a second
-			// copy of a coroutine that is still running, which would double the tick rate.
+			// The isSnowGenerationTimer, isTimerRunning and power-up timer flags guard against
+			// starting a second copy of a coroutine that is still running, which would double the tick rate.
 			if(!isSnowGenerationTimer){
 				StartCoroutine(SnowGenerationTimer());
 			}
@@ -835,11 +836,11 @@ public class GameManager : MonoBehaviour {
 			{
 				StartCoroutine(UpdateTimer());
 			}
-			if(DataManager.isSuperBallState)
+			if(DataManager.isSuperBallState && !isSuperballTimerRunning)
 			{
 				StartCoroutine(StartSuperballTimer());
 			}
-			if(DataManager.isSpeedBreakerMode)
+			if(DataManager.isSpeedBreakerMode && !isSpeedBreakerTimerRunning)
 			{
 				StartCoroutine(SpeedBreakerTimer());
 			}
@@ -848,14 +849,17 @@ public class GameManager : MonoBehaviour {
 	/// <summary>
 	/// Each tick re-checks pause and game over before waiting, then reschedules itself. Pausing
 	/// stops the chain without clearing superBallActiveSeconds, so resuming continues from the same
-	/// count.
+	/// count. isSuperballTimerRunning stays set while a tick waits, so a resume within that second
+	/// starts no second chain.
 	/// </summary>
 	IEnumerator StartSuperballTimer()
 	{
 		if(DataManager.isPaused || DataManager.isGameOver)
 		{
+			isSuperballTimerRunning = false;
 			yield break;
 		}
+		isSuperballTimerRunning = true;
 		yield return new WaitForSeconds(1.0f);
 		superBallActiveSeconds++;
 		// Remaining seconds shown: with noOfSeconds 11 after 3 ticks this displays 8.
@@ -924,12 +928,12 @@ public class GameManager : MonoBehaviour {
 	private void StartPowerUpTimer()
 	{
 		// Timer for SpeedBreaker
-		if(DataManager.isSpeedBreakerMode)
+		if(DataManager.isSpeedBreakerMode && !isSpeedBreakerTimerRunning)
 		{
 			StartCoroutine(SpeedBreakerTimer());
 		}
 		// Timer for Superball
-		if(DataManager.isSuperBallState)
+		if(DataManager.isSuperBallState && !isSuperballTimerRunning)
 		{
 			StartCoroutine(StartSuperballTimer());
 		}
@@ -937,14 +941,16 @@ public class GameManager : MonoBehaviour {
 
 	/// <summary>
 	/// Works like StartSuperballTimer, keeping its own counter speedBreakerActiveSeconds across
-	/// pause and resume.
+	/// pause and resume and its own flag isSpeedBreakerTimerRunning.
 	/// </summary>
 	IEnumerator SpeedBreakerTimer()
 	{
 		if(DataManager.isPaused || DataManager.isGameOver)
 		{
+			isSpeedBreakerTimerRunning = false;
 			yield break;
 		}
+		isSpeedBreakerTimerRunning = true;
 		yield return new WaitForSeconds(1.0f);
 		speedBreakerActiveSeconds++;
 		txtCountDown.text = (DataManager.noOfSeconds - speedBreakerActiveSeconds).ToString();

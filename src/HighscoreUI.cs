@@ -58,6 +58,7 @@ public class HighscoreUI : MonoBehaviour {
     private int pointer = 0;
 
     private int containerMoveTarget;
+    private int googleContainerMoveTarget;
 
     private int[] test = new int[20];
 
@@ -86,9 +87,10 @@ public class HighscoreUI : MonoBehaviour {
                 if (this.endPos.y > this.startPos.y) {
                     isMouseMoved = true;
                     if (this.isTopRollWindowActive) {
-                        // containerMoveTarget is the upper bound and containerTopLimit the lower
-                        // bound, both recomputed when a list loads.
-                        if (this.googleLeaderContainer.transform.position.y < this.containerMoveTarget) {
+                        // googleContainerMoveTarget and containerMoveTarget are the upper bounds of
+                        // the two lists, each recomputed when its list loads, and containerTopLimit
+                        // the lower bound.
+                        if (this.googleLeaderContainer.transform.position.y < this.googleContainerMoveTarget) {
                             Vector3 pos = this.googleLeaderContainer.GetComponent<RectTransform>().position;
                             pos.y += 20f;
                             this.googleLeaderContainer.GetComponent<RectTransform>().position = pos;
@@ -204,7 +206,10 @@ public class HighscoreUI : MonoBehaviour {
     }
     
     void GetFriendsID(IGraphResult result) {
-        Dictionary<string, object> data = (Dictionary<string, object>)Json.Deserialize(result.RawResult);
+        Dictionary<string, object> data = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
+        if (data == null || !data.ContainsKey("data")) {
+            return;
+        }
 
         List<System.Object> friendList = (List<System.Object>)data["data"];
         // Builds a comma list that starts with the player's own ID and ends with a trailing comma,
@@ -264,6 +269,7 @@ public class HighscoreUI : MonoBehaviour {
             this.fbScore[0] = DataManager.score.ToString();
             this.topPlayers = new GameObject[1];
         }        
+        www.Dispose();
 
         this.GetUserDetails();
 
@@ -288,11 +294,16 @@ public class HighscoreUI : MonoBehaviour {
         this.HighScoreBox.GetComponent<RectTransform>().position = pos;
 
         FB.API("https://graph.facebook.com/" + this.fbID[this.pointer] + "/picture?type=square&height=128&width=128", HttpMethod.GET, this.GetPicture);
-        FB.API("https://graph.facebook.com/" + this.fbID[this.pointer] + "?fields=name,id", HttpMethod.GET, this.DisplayName);
+        GameObject box = this.HighScoreBox;
+        FB.API("https://graph.facebook.com/" + this.fbID[this.pointer] + "?fields=name,id", HttpMethod.GET, result => this.DisplayName(result, box));
     }
 
     private string TrimString(string str) {
-        // Removes one character from each end; throws if the string is empty.
+        // Removes one character from each end; a reply too short for that (a failed request) counts
+        // as no scores.
+        if (str.Length < 2) {
+            return "0";
+        }
         str = str.Remove(0, 1);
         str = str.Remove(str.Length - 1, 1);
 
@@ -321,23 +332,23 @@ public class HighscoreUI : MonoBehaviour {
         this.GetUserDetails();
     }
 
-    void DisplayName(IResult result) {
+    void DisplayName(IResult result, GameObject box) {
         if (result.Error != null) {
             return;
         }
 
-        // Matching on the returned ID marks the player's own row; it writes to HighScoreBox, which
-        // may already be a later row if this reply arrives after the picture reply.
+        // Matching on the returned ID marks the player's own row; it writes to the row the request
+        // was made for, even when the picture reply has already moved on to a later row.
         string id = result.ResultDictionary["id"].ToString();
 
         if (id == DataManager.facebookID) {
-            if (this.HighScoreBox != null) {
-                this.HighScoreBox.GetComponent<Highscore>().profileName.text = "You";
-                this.HighScoreBox.GetComponent<Highscore>().BG.color = this.darkBlueColor;
+            if (box != null) {
+                box.GetComponent<Highscore>().profileName.text = "You";
+                box.GetComponent<Highscore>().BG.color = this.darkBlueColor;
             }
             
         } else {
-            if (this.HighScoreBox != null) {
+            if (box != null) {
                 string str = string.Empty;
                 str = result.ResultDictionary["name"].ToString();
                 // Names longer than 16 characters are cut to 16 with "..." appended.
@@ -345,7 +356,7 @@ public class HighscoreUI : MonoBehaviour {
                     str = str.Substring(0, 16);
                     str += "...";
                 }
-                this.HighScoreBox.GetComponent<Highscore>().profileName.text = str;
+                box.GetComponent<Highscore>().profileName.text = str;
             }
         }
     }
@@ -362,6 +373,11 @@ public class HighscoreUI : MonoBehaviour {
                 }
             }
         }
+
+        // The friends list goes back to its lower bound, which the next Initialize reads again.
+        Vector3 pos = this.container.GetComponent<RectTransform>().position;
+        pos.y = this.containerTopLimit;
+        this.container.GetComponent<RectTransform>().position = pos;
 
         this.gameObject.SetActive(false);
 
@@ -402,11 +418,11 @@ public class HighscoreUI : MonoBehaviour {
             this.googleTopPlayers = new GameObject[results.Length];
 
             for (int i = 0; i < results.Length; i++) {
-                // Items split on '-', so a name holding a hyphen shifts the fields.
+                // Items split on '-'; score and rank are the last two fields, so a name may hold a hyphen.
                 string[] tempResults = results[i].Split('-');
-                this.googleName[i] = tempResults[0];
-                this.googleScore[i] = tempResults[1];
-                this.googleCount[i] = tempResults[2];
+                this.googleName[i] = string.Join("-", tempResults, 0, tempResults.Length - 2);
+                this.googleScore[i] = tempResults[tempResults.Length - 2];
+                this.googleCount[i] = tempResults[tempResults.Length - 1];
             }            
         } else {
             // With no server rows, one row shows the player at rank 1 with their best score.
@@ -415,11 +431,12 @@ public class HighscoreUI : MonoBehaviour {
             googleScore[0] = DataManager.bestScore.ToString();
             this.googleTopPlayers = new GameObject[1];
         }
+        www.Dispose();
         this.fillGoogleData();
 
-        this.containerMoveTarget = (int)this.containerTopLimit;
+        this.googleContainerMoveTarget = (int)this.containerTopLimit;
         if (this.googleCount.Length >= 7) {
-            this.containerMoveTarget += (this.googleCount.Length - 7) * (int)(this.barHeight + this.lineSpace);
+            this.googleContainerMoveTarget += (this.googleCount.Length - 7) * (int)(this.barHeight + this.lineSpace - 5);
         }
 
         yield return new WaitForSeconds(0.1f);

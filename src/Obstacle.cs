@@ -17,7 +17,8 @@ public class Obstacle : MonoBehaviour
 	private GameObject player;
 
 	public GameObject fireAnim;
-	private LTDescr tweenPointer;
+	// Shared by every tree, since the message they show is one.
+	private static LTDescr tweenPointer;
 
 	void Start()
 	{
@@ -130,8 +131,8 @@ public class Obstacle : MonoBehaviour
 					// 10; messages needs at least 11 entries.
 					player.GetComponent<Player>().gm.txtMsg.text = player.GetComponent<Player>().gm.messages[Random.Range(0,11)];
 					// Resets the running shrink tween so a new message does not get hidden by an
-					// earlier one.
-					if (tweenPointer != null)
+					// earlier one; a finished tween's descriptor may already serve another tween.
+					if (tweenPointer != null && LeanTween.isTweening (tweenPointer.id))
 						tweenPointer.reset ();
 					LeanTween.alpha (player.GetComponent<Player> ().gm.txtMsg.gameObject, 1f, 0.01f);
 					player.GetComponent<Player> ().gm.txtMsg.transform.localScale = new Vector3 (0, 0, 0);

@@ -165,7 +165,12 @@ public class Player : MonoBehaviour
             movementSpeed += originalMovementSpeed * 0.5f / 100;
             StartCoroutine(TimerForSpeedIncrease());
         }
-        else noOfTimeSpeedIncreased = 0;
+        else
+        {
+            // Update waits again for the next tree while the streak lasts.
+            noOfTimeSpeedIncreased = 0;
+            isSpeedIncrementStarted = false;
+        }
     }
     public void GradualIncreaseSpeed()
     {
@@ -256,7 +261,8 @@ public class Player : MonoBehaviour
         velocity.y = Mathf.SmoothDamp(velocity.y, targetVelocityy, ref velocityYSmoothing, 0.1f);
         float targetVelocityD = targetVelocity.x * rotationSpeed;
         velocity.x = Mathf.SmoothDamp(velocity.x, targetVelocityD, ref velocityXSmoothing, 0.3f);
-        transform.Translate(velocity);
+        // velocity is a step per frame at 60 frames a second, scaled to this frame's length.
+        transform.Translate(velocity * Time.deltaTime * 60f);
     }
     void OnTriggerEnter(Collider other)
     {

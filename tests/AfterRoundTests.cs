@@ -184,6 +184,8 @@ public class AfterRoundTests : GameTest
         FirstCrash(signedIn ? new[] { "--google", "g1:Ann" } : new string[0]);
         Do("press btnLevelHome", "wait 1");
         Assert.Equal(2, DataManager.noOfTimesGamePlayed);
+        Assert.Single(Engine.Objects, o => o.GetComponent<FBManger>() != null);
+        Assert.Equal(GameObject.FindWithTag("GameManager").GetComponent<GameManager>(), FBManger.Instance.gm);
         Assert.Contains("button btnPlay\n", Screen);
         Assert.Equal(!signedIn, Screen.Contains("button btnGoogleLogin\n"));
         Assert.Equal(signedIn, Screen.Contains("button btnFacebookLogin\n"));

@@ -42,13 +42,13 @@ public class ProgressTests : GameTest
     }
 
     [Theory]
-    [InlineData(30, 4)]
-    [InlineData(50, 1)]
-    [InlineData(10, 3)]
-    public void TheDayStreakFollowsTheGapSinceTheLastPlay(int hoursAgo, int streak)
+    [InlineData(1, 4)]
+    [InlineData(24 * 60 + 1, 1)]
+    [InlineData(0, 3)]
+    public void TheDayStreakFollowsTheCalendarDaysSinceTheLastPlay(int minutesBeforeToday, int streak)
     {
         PlayerPrefs.SetInt(Key + "noOfDaysPlayedContinuously", 3);
-        PlayerPrefs.SetString(Key + "lastPlayedDate", DateTime.Now.AddHours(-hoursAgo).ToString());
+        PlayerPrefs.SetString(Key + "lastPlayedDate", DateTime.Today.AddMinutes(-minutesBeforeToday).ToString());
         DataManager.LoadData();
         Assert.Equal(streak, DataManager.noOfDaysPlayedContinuously);
     }

@@ -81,6 +81,10 @@ public class RoundTests : GameTest
         Assert.Equal(gm.color7, gm.txtScore.color);
         Assert.Contains("text txtMsg: " + gm.txtMsg.text + "\n", Screen);
         Assert.Contains(gm.txtMsg.text, gm.messages);
+        Zigzag(1.7f);
+        Tree(0.4f);
+        Do("wait 0.6");
+        Assert.Equal(Vector3.one, gm.txtMsg.transform.localScale);
         Zigzag(3);
         Assert.DoesNotContain("popupScore", Screen);
         Assert.Equal(0, DataManager.ballState);
@@ -95,7 +99,15 @@ public class RoundTests : GameTest
     {
         StartRun();
         Assert.False(gm.exclamationIcon.activeSelf);
-        for (int i = 0; i < 10; i++) Tree(0.4f);
+        for (int i = 0; i < 6; i++) Tree(0.4f);
+        Do("wait 0.1");
+        Zigzag(0.5f);
+        Player player = ball.GetComponent<Player>();
+        float speed = player.movementSpeed;
+        Tree(0.4f);
+        Do("wait 0.6");
+        Assert.True(player.movementSpeed > speed);
+        for (int i = 0; i < 3; i++) Tree(0.4f);
         Do("wait 0.1");
         Assert.Equal(3 * 55, DataManager.score);
         Assert.Equal(2, DataManager.ballState);
@@ -240,7 +252,10 @@ public class RoundTests : GameTest
         Do("tap 540 960", "wait 0.2");
         Assert.True(ball.transform.position.y < at.y);
         Assert.Contains("button btnPause", Screen);
-        Zigzag(4);
+        Do("press btnPause", "tap 540 960");
+        Zigzag(1);
+        Assert.Equal("3", gm.txtCountDown.text);
+        Zigzag(3);
         Assert.Equal(2, DataManager.score);
         Tree(0.4f);
         Do("wait 0.1");

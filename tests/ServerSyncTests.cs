@@ -47,6 +47,17 @@ public class ServerSyncTests : GameTest
     }
 
     [Fact]
+    public void AServerLineThatCannotBeReadLeavesTheLocalData()
+    {
+        StartGame("--google", "g1:Ann");
+        Post("save-data", "data", "g1,NA,0");
+        Do("wait 6");
+        Assert.DoesNotContain("[exception]", Printed);
+        Assert.Equal(500, DataManager.coins);
+        Assert.Equal(1, DataManager.numberOfTimesGamePlayed);
+    }
+
+    [Fact]
     public void AGameOverPostsTheNewBestScore()
     {
         StartGame("--google", "g1:Ann");
@@ -61,7 +72,7 @@ public class ServerSyncTests : GameTest
     {
         PlayerPrefs.SetInt("Football_Ver_007numberOfTimesGamePlayed", 99);
         PlayerPrefs.SetInt("Football_Ver_007noOfDaysPlayedContinuously", 2);
-        PlayerPrefs.SetString("Football_Ver_007lastPlayedDate", DateTime.Now.AddHours(-30).ToString());
+        PlayerPrefs.SetString("Football_Ver_007lastPlayedDate", DateTime.Today.AddDays(-1).ToString());
         PlayerPrefs.Save();
         Engine.Reset();
         StartGame();

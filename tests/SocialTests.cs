@@ -136,9 +136,9 @@ public class SocialTests : GameTest
     [Fact]
     public void TheTopRollTabListsTheFiveBestFromTheServer()
     {
-        StartAsAnn(new string[0], "1:Ann:8", "2:Bob:5", "3:Cid:12", "4:Dee:7", "5:Eve:3", "6:Fay:9");
+        StartAsAnn(new string[0], "1:Ann:8", "2:Bob:5", "3:Jean-Luc:12", "4:Dee:7", "5:Eve:3", "6:Fay:9");
         Do("press btnTopRoll", "press btnTopRollTab", "wait 0.2");
-        Assert.Equal(new[] { "1 Cid 12", "2 Fay 9", "3 You 8", "4 Dee 7", "5 Bob 5" }, Rows("leaderBox"));
+        Assert.Equal(new[] { "1 Jean-Luc 12", "2 Fay 9", "3 You 8", "4 Dee 7", "5 Bob 5" }, Rows("leaderBox"));
     }
 
     [Fact]
@@ -153,9 +153,13 @@ public class SocialTests : GameTest
         float y = list.position.y;
         Do("down 540 900", "move 540 1000", "move 540 1100", "up");
         Assert.Equal(y + 40, list.position.y, 3);
-        Do("down 540 900", "move 540 800", "move 540 700", "move 540 600", "up");
-        Assert.Equal(y, list.position.y, 3);
+        Do("down 540 900", "move 540 800", "up");
+        Assert.Equal(y + 20, list.position.y, 3);
+        Do("press btnTopRollTab", "wait 0.2", "press btnHighScore", "down 540 900", "move 540 1000", "move 540 1100", "up");
+        Assert.Equal(y + 60, list.position.y, 3);
         Do("press btnHighscoreBack", "wait 0.1");
         Assert.DoesNotContain(Engine.Objects, o => o.name == "highscoreBox(Clone)");
+        Do("press btnTopRoll", "wait 0.3");
+        Assert.Equal(y, list.position.y, 3);
     }
 }
