@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 9, 10, 14 and 21: the level-complete panel after a crash (revive, restart, the full bar),
+// The level-complete panel after a crash (revive, restart, the full bar),
 // the rating panel, the ads and the way home.
 public class AfterRoundTests : GameTest
 {

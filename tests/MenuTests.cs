@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 3, 11, 12, 13, 19 and 20: the menu intro, customize, settings, shop, tutorial, Escape and quit.
+// The menu intro, customize, settings, shop, tutorial, Escape and quit.
 public class MenuTests : GameTest
 {
     static GameObject Obj(string name) => Engine.Objects.First(o => o.name == name);

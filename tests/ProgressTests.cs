@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Job 16: DataManager's first-run defaults, the prefs file round trip and the day streak.
+// DataManager's first-run defaults, the prefs file round trip and the day streak.
 public class ProgressTests : GameTest
 {
     const string Key = "Football_Ver_007";

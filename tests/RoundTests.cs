@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 4–8: a round in the example's Game scene. Trees, coins and snowmen a test needs are the scene's
+// A round in the example's Game scene. Trees, coins and snowmen a test needs are the scene's
 // own prefabs put next to the ball; the seed's trees start 4 units below the ball's start.
 public class RoundTests : GameTest
 {

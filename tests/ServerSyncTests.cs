@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15 and 16: progress kept on the data server stand-in and in the prefs file.
+// Progress kept on the data server stand-in and in the prefs file.
 public class ServerSyncTests : GameTest
 {
     // Starts a run and zigzags for a few seconds, then lets the ball run into the side.

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 22: the small visual scripts, attached to objects as a scene would and run for some frames.
+// The small visual scripts, attached to objects as a scene would and run for some frames.
 public class SmallPartsTests : GameTest
 {
     static Sprite Sprite(string name)

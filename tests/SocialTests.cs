@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1, 17 and 18: Google Play sign-in and leaderboard, Facebook login, friend to beat, invite, highscore panel.
+// Google Play sign-in and leaderboard, Facebook login, friend to beat, invite, highscore panel.
 public class SocialTests : GameTest
 {
     // Saves a server line for each player "N:NAME:BEST" (Google ID gN, Facebook ID fN), built by the game's DBManager.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Jobs 1–3: from the splash to the menu, with and without the Google account.
+// From the splash to the menu, with and without the Google account.
 public class StartTests : GameTest
 {
     static readonly string[] MenuButtons = { "btnPlay", "btnShop", "btnTopRoll", "btnSettings", "btnCustomize", "btnTutorial" };

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 23: the LeanTween check scripts do what their comments say on the tween stand-in.
+// The LeanTween check scripts do what their comments say on the tween stand-in.
 public class TweenTests : GameTest
 {
     static GameObject Obj(string name) => new GameObject(name);
