@@ -51,7 +51,7 @@ public class AdManager : MonoBehaviour {
 
 
         // Initialized before any request, since Start requests the banner right after.
-        MobileAds.Initialize(DataManager.googleAddID);
+        MobileAds.Initialize(DataManager.googleAdID);
 
         // Get singleton reward based video ad reference.
         this.rewardBasedVideo = RewardBasedVideoAd.Instance;
@@ -97,7 +97,7 @@ public class AdManager : MonoBehaviour {
         
 
 
-        bannerView = new BannerView(DataManager.bannerAddID, AdSize.Banner, AdPosition.Bottom);
+        bannerView = new BannerView(DataManager.bannerAdID, AdSize.Banner, AdPosition.Bottom);
 
         // Called when an ad request has successfully loaded.
         bannerView.OnAdLoaded += HandleAdLoaded;
@@ -133,7 +133,7 @@ public class AdManager : MonoBehaviour {
         
 
         // Initialize an InterstitialAd.
-        interstitial = new InterstitialAd(DataManager.interstitialAddID);
+        interstitial = new InterstitialAd(DataManager.interstitialAdID);
 
         // Called when an ad request failed to load.
         interstitial.OnAdFailedToLoad += HandleInterstitialFailedToLoad;
@@ -154,7 +154,7 @@ public class AdManager : MonoBehaviour {
         DataManager.videoAwarded = false;
         DataManager.isVideoFailedToLoad = false;
 
-        this.rewardBasedVideo.LoadAd(this.CreateAdRequest(), DataManager.videoAddID);
+        this.rewardBasedVideo.LoadAd(this.CreateAdRequest(), DataManager.videoAdID);
         
         // Removed first so the shared instance holds one subscription of each handler.
         rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;

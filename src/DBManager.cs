@@ -12,7 +12,7 @@ public class DBManager : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		if (!DataManager.isDBStartCalled) {
-			if (DataManager.isGooglePlayAunthenticated) {
+			if (DataManager.isGooglePlayAuthenticated) {
 				LoadServerData ();
 			} else {
 				LoadLocalData ();
@@ -39,7 +39,7 @@ public class DBManager : MonoBehaviour {
 			"," + DataManager.lastScore + "," + DataManager.bestScore + "," + DataManager.coins + "," + DataManager.noOfDaysPlayedContinuously + "," + DataManager.lastPlayedDate +
 			"," + DataManager.numberOfTreesPassedInWholeGame + "," + DataManager.numberOfTimesGamePlayed + "," + DataManager.numberOfTimesReviveUsed + "," 
 			+ DataManager.activeBallIndex + "," + DataManager.activeTreeIndex + "," + DataManager.activeBGIndex + "," + DataManager.superBallInHand + "," +
-			DataManager.speedBreakerInHand + "," + DataManager.isVibtateActive + "," + DataManager.isMuteMusic + "," + DataManager.isMuteSound
+			DataManager.speedBreakerInHand + "," + DataManager.isVibrateActive + "," + DataManager.isMuteMusic + "," + DataManager.isMuteSound
 			 + "," + DataManager.isNightModeActive + "," + DataManager.isAdActive + "," + DataManager.playerRating + "," + DataManager.isPlayerRated + 
 			"," + DataManager.activeShopPanelIndex + "," + DataManager.magnetProgressIndex + "," + DataManager.superBallProgressIndex
 			+ "," + DataManager.isFBInviteComplete + "," + DataManager.isFacebookLiked + "," + DataManager.isYouTubeSubscribed + "," + DataManager.isTwitterFollowed + "," + DataManager.googleName.Replace (",", " ") + "," + DataManager.fbName.Replace (",", " ") +
@@ -132,7 +132,7 @@ public class DBManager : MonoBehaviour {
 		DataManager.activeBGIndex = int.Parse (arr [42]);
 		DataManager.superBallInHand = int.Parse (arr [43]);
 		DataManager.speedBreakerInHand = int.Parse (arr [44]);
-		DataManager.isVibtateActive = int.Parse (arr [45]);
+		DataManager.isVibrateActive = int.Parse (arr [45]);
 		DataManager.isMuteMusic = int.Parse (arr [46]);
 		DataManager.isMuteSound = int.Parse (arr [47]);
 		DataManager.isNightModeActive = int.Parse (arr [48]);

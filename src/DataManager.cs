@@ -29,11 +29,11 @@ public class DataManager : MonoBehaviour {
 
 	public static bool isSpeedBreakerMode = false;
 	
-	public static bool isSettingWindowActice = false;
+	public static bool isSettingWindowActive = false;
 	
-	public static bool isShopWindowActice = false;
+	public static bool isShopWindowActive = false;
 	
-	public static bool isGiftWindowActice = false;
+	public static bool isGiftWindowActive = false;
 
 	public static bool isTransitionWorking = false;
 
@@ -43,7 +43,7 @@ public class DataManager : MonoBehaviour {
 
 	public static bool isSuperBallState = false;
 
-	public static bool isGooglePlayAunthenticated = false;
+	public static bool isGooglePlayAuthenticated = false;
 
 	public static bool isSplashScreenClosed = false;
 
@@ -70,7 +70,7 @@ public class DataManager : MonoBehaviour {
 
 	public static int nofTreesPassed =  0;
 	
-	public static float secondsAfterLastTreeAproached = 0;
+	public static float secondsAfterLastTreeApproached = 0;
 	
 	public static int score =  0;
 	
@@ -150,7 +150,7 @@ public class DataManager : MonoBehaviour {
 	/// Settings and social flags are stored as ints (0 or 1) because PlayerPrefs has no bool type.
 	/// The same pattern applies to the other is* int fields below.
 	/// </summary>
-	public static int isVibtateActive = 0;
+	public static int isVibrateActive = 0;
 
 	public static int isMuteMusic = 0;
 
@@ -178,13 +178,13 @@ public class DataManager : MonoBehaviour {
 	public static bool isDBStartCalled = false;
 
 
-	public static string googleAddID = 	"YOUR_ADMOB_APP_ID";
+	public static string googleAdID = 	"YOUR_ADMOB_APP_ID";
 
-	public static string bannerAddID = "YOUR_ADMOB_BANNER_UNIT_ID";
+	public static string bannerAdID = "YOUR_ADMOB_BANNER_UNIT_ID";
 
-	public static string interstitialAddID = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
+	public static string interstitialAdID = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
 
-    public static string videoAddID = 	"YOUR_ADMOB_VIDEO_UNIT_ID";
+    public static string videoAdID = 	"YOUR_ADMOB_VIDEO_UNIT_ID";
 
 	public static string leaderBoardID = "YOUR_LEADERBOARD_ID";
 
@@ -212,7 +212,7 @@ public class DataManager : MonoBehaviour {
 
 	public static bool isInterstitialAdStartedPlaying = false;
 
-	public static int SCORE = 0 ;
+	public static int scoreToBeat = 0 ;
 
 	public static bool isTutorialWindowActive = false;
 
@@ -279,11 +279,11 @@ public class DataManager : MonoBehaviour {
 		
 		isSpeedBreakerMode = false;
 		
-		isSettingWindowActice = false;
+		isSettingWindowActive = false;
 		
-		isShopWindowActice = false ;
+		isShopWindowActive = false ;
 		
-		isGiftWindowActice = false;
+		isGiftWindowActive = false;
 
 		isTransitionWorking = false ;
 
@@ -293,7 +293,7 @@ public class DataManager : MonoBehaviour {
 
 		isSuperBallState = false;
 
-		isGooglePlayAunthenticated = false;
+		isGooglePlayAuthenticated = false;
 
 		isSplashScreenClosed = false;
 
@@ -343,7 +343,7 @@ public class DataManager : MonoBehaviour {
 		
 		PlayerPrefs.SetInt(SAVE_NAME + "activeBGIndex",activeBGIndex);
 
-		PlayerPrefs.SetInt(SAVE_NAME + "isVibtateActive",isVibtateActive);
+		PlayerPrefs.SetInt(SAVE_NAME + "isVibtateActive",isVibrateActive);
 
 		PlayerPrefs.SetInt(SAVE_NAME + "isMuteMusic",isMuteMusic);
 
@@ -373,7 +373,7 @@ public class DataManager : MonoBehaviour {
 
 		SaveMagnetProgressIndex();
 
-		SaveUuperBallProgressIndex();
+		SaveSuperBallProgressIndex();
 
 		SaveisFBInviteComplete();
 
@@ -429,10 +429,7 @@ public class DataManager : MonoBehaviour {
 		
 	}
 
-	/// <summary>
-	/// Saves under the key "superBallProgressIndex", which is the same key that LoadData reads.
-	/// </summary>
-	public static void SaveUuperBallProgressIndex(){
+	public static void SaveSuperBallProgressIndex(){
 		
 		PlayerPrefs.SetInt(SAVE_NAME + "superBallProgressIndex",superBallProgressIndex);
 		
@@ -665,11 +662,11 @@ public class DataManager : MonoBehaviour {
 
 		if(PlayerPrefs.HasKey(SAVE_NAME + "isVibtateActive")){
 			
-			isVibtateActive = PlayerPrefs.GetInt(SAVE_NAME + "isVibtateActive");
+			isVibrateActive = PlayerPrefs.GetInt(SAVE_NAME + "isVibtateActive");
 			
 		}else {
 			
-			isVibtateActive = 1;
+			isVibrateActive = 1;
 			
 		}
 

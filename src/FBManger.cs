@@ -140,8 +140,8 @@ public class FBManger : MonoBehaviour {
 		if (isRollingStarted) {
 			if (!DataManager.isGameOver && txtScore) {
 				if (!DataManager.isNoOneOnTop) {
-					txtScore.text = (DataManager.SCORE - DataManager.score).ToString ();
-					if ((DataManager.SCORE - DataManager.score) < 0) {
+					txtScore.text = (DataManager.scoreToBeat - DataManager.score).ToString ();
+					if ((DataManager.scoreToBeat - DataManager.score) < 0) {
 						txtScore.text = "0";
 						pointer++;
 						bool isNext = false;
@@ -158,13 +158,13 @@ public class FBManger : MonoBehaviour {
 						}
 
 						if (isNext) {
-							DataManager.SCORE = int.Parse (fbScore[pointer]);
+							DataManager.scoreToBeat = int.Parse (fbScore[pointer]);
 							GetUserDetails ();
 						} else {
 							DataManager.isNoOneOnTop = true;
 							fbID [0] = DataManager.facebookID;
 							fbScore [0] = DataManager.bestScore.ToString ();
-							DataManager.SCORE = DataManager.bestScore;
+							DataManager.scoreToBeat = DataManager.bestScore;
 							pointer = 0;
 							GetUserDetails ();
 						}
@@ -248,11 +248,11 @@ public class FBManger : MonoBehaviour {
 				}
 
 				if (isNext) {
-					DataManager.SCORE = int.Parse (fbScore[pointer]);
+					DataManager.scoreToBeat = int.Parse (fbScore[pointer]);
 					isRollingStarted = true;
 					GetUserDetails ();
 				} else {
-					DataManager.SCORE = DataManager.bestScore;
+					DataManager.scoreToBeat = DataManager.bestScore;
 					fbID [0] = DataManager.facebookID;
 					fbScore [0] =DataManager.bestScore.ToString ();
 					GetUserDetails ();
@@ -262,7 +262,7 @@ public class FBManger : MonoBehaviour {
 				fbID = new string[1];
 				fbScore = new string[1];
 
-				DataManager.SCORE = DataManager.bestScore;
+				DataManager.scoreToBeat = DataManager.bestScore;
 				fbID [0] = DataManager.facebookID;
 				fbScore [0] =DataManager.bestScore.ToString ();
 				GetUserDetails ();
@@ -271,7 +271,7 @@ public class FBManger : MonoBehaviour {
 			fbID = new string[1];
 			fbScore = new string[1];
 
-			DataManager.SCORE = DataManager.bestScore;
+			DataManager.scoreToBeat = DataManager.bestScore;
 			fbID [0] = DataManager.facebookID;
 			fbScore [0] =DataManager.bestScore.ToString ();
 			GetUserDetails ();
@@ -318,7 +318,7 @@ public class FBManger : MonoBehaviour {
 			DataManager.coins += 1000;
 			shop.UpdateCoins ();
 			gm.UpdateCoins ();
-			if (DataManager.isGooglePlayAunthenticated) {
+			if (DataManager.isGooglePlayAuthenticated) {
 				dbManager.SetActive (true);
 				dbManager.GetComponent<DBManager> ().UpdateDataToServer ();
 			}

@@ -199,16 +199,16 @@ public class GameManager : MonoBehaviour {
 	public void SettingsClicked()
 	{
 		MusicHolder.instance.PlaySound("ButtonClick");
-		if(!DataManager.isSettingWindowActice)
+		if(!DataManager.isSettingWindowActive)
 		{
-			DataManager.isSettingWindowActice = true;
+			DataManager.isSettingWindowActive = true;
 			panelSettings.SetActive(true);
 			panelSettings.GetComponent<Settings>().ShowButtons();
 			settingsButton.SetActive(false);
 		}
 		else
 		{
-			DataManager.isSettingWindowActice = false;
+			DataManager.isSettingWindowActive = false;
 			panelSettings.GetComponent<Settings>().FadeOut();
 			settingsButton.SetActive(true);
 			database.SetActive(true);
@@ -288,7 +288,7 @@ public class GameManager : MonoBehaviour {
 		// BEHAVIOUR OF ESC
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
-			if(DataManager.isSettingWindowActice)
+			if(DataManager.isSettingWindowActive)
 			{
 				SettingsClicked();
 				return;
@@ -298,7 +298,7 @@ public class GameManager : MonoBehaviour {
 				customizeClick();
 				return;
 			}
-			else if(DataManager.isShopWindowActice)
+			else if(DataManager.isShopWindowActive)
 			{
 				ShopClick();
 				return;
@@ -620,7 +620,7 @@ public class GameManager : MonoBehaviour {
 		DataManager.snowGenerationCount = 0;
 		DataManager.isSuperBallState = false;
 		DataManager.isSpeedBreakerMode = false;
-		DataManager.isShopWindowActice = false;
+		DataManager.isShopWindowActive = false;
 
 		txtBestScore.text = "Top Score : " +  DataManager.bestScore.ToString();
 		txtSuperBallCount.text = DataManager.superBallInHand.ToString();
@@ -669,7 +669,7 @@ public class GameManager : MonoBehaviour {
 		fbHolder.GetComponent<FBManger>().profilePic.enabled = false;
 		homeButtonPos = btnHome.transform.position;
 		storeButtonPos = btnShop.transform.position;
-		if(DataManager.isGooglePlayAunthenticated && DataManager.isFBLoggedIn)
+		if(DataManager.isGooglePlayAuthenticated && DataManager.isFBLoggedIn)
 		{
 			fbHolder.SetActive(true);
 			fbHolder.GetComponent<FBManger>().ShowBestPlayer();
@@ -686,7 +686,7 @@ public class GameManager : MonoBehaviour {
 		{
 			mainUI.SetActive(false);
 			menuUI.SetActive(true);
-			if(!DataManager.isGooglePlayAunthenticated)
+			if(!DataManager.isGooglePlayAuthenticated)
 			{
 				fbLoginButton.SetActive(false);
 				googleLoginButton.SetActive(true);
@@ -1020,15 +1020,15 @@ public class GameManager : MonoBehaviour {
 		print("Shop click...");
 		// A shop that is already open can still be closed without sign-in; only opening requires
 		// it.
-		if(!DataManager.isGooglePlayAunthenticated && !DataManager.isShopWindowActice)
+		if(!DataManager.isGooglePlayAuthenticated && !DataManager.isShopWindowActive)
 		{
 			print("Sign In required...");
 			DataManager.isSignRequiredUIOpened = true;
 			signInRequiredUI.SetActive(true);
 			return;
 		}
-		if(!DataManager.isShopWindowActice){
-			DataManager.isShopWindowActice = true;
+		if(!DataManager.isShopWindowActive){
+			DataManager.isShopWindowActive = true;
 			shopUI.SetActive(true);
 			shopUI.GetComponent<Shop>().Initialize();
 			DataManager.videoAdStatus = 1;
@@ -1042,7 +1042,7 @@ public class GameManager : MonoBehaviour {
 				DataManager.isStoreClickedToGetCoin = false;
 				panelLevelComplete.GetComponent<PanelLevelComplete>().StartButtonAnimation();
 			}
-			DataManager.isShopWindowActice = false;
+			DataManager.isShopWindowActive = false;
 			shopUI.GetComponent<Shop>().FadeOut();
 		}
 	}
@@ -1050,40 +1050,40 @@ public class GameManager : MonoBehaviour {
 	public void ShopClick2(){
 		MusicHolder.instance.PlaySound("ButtonClick");
 		DataManager.isStoreClickedToGetCoin = true;
-		if(!DataManager.isGooglePlayAunthenticated)
+		if(!DataManager.isGooglePlayAuthenticated)
 		{
 			DataManager.isSignRequiredUIOpened = true;
 			signInRequiredUI.SetActive(true);
 			return;
 		}
-		if(!DataManager.isShopWindowActice){
-			DataManager.isShopWindowActice = true;
+		if(!DataManager.isShopWindowActive){
+			DataManager.isShopWindowActive = true;
 			shopUI.SetActive(true);
 			shopUI.GetComponent<Shop>().Initialize();
 			DataManager.videoAdStatus = 1;
 		}
 		else{
-			DataManager.isShopWindowActice = false;
+			DataManager.isShopWindowActive = false;
 			shopUI.SetActive(false);
 		}
 	}
 
 	public void GilftClick(){
 		MusicHolder.instance.PlaySound("ButtonClick");
-		if(!DataManager.isGiftWindowActice)
+		if(!DataManager.isGiftWindowActive)
 		{
 			giftUI.SetActive(true);
-			DataManager.isGiftWindowActice = true;
+			DataManager.isGiftWindowActive = true;
 			giftUI.GetComponent<GiftUI>().ShowBox();
 		}
 		else
 		{
 			giftUI.SetActive(false);
-			DataManager.isGiftWindowActice = false;
+			DataManager.isGiftWindowActive = false;
 			UpdateCoins();
 			txtSuperBallCount.text = DataManager.superBallInHand.ToString();
 			txtSpeedBreakerCount.text = DataManager.speedBreakerInHand.ToString();
-			if(DataManager.isShopWindowActice)
+			if(DataManager.isShopWindowActive)
 			{
 				shopUI.GetComponent<Shop>().UpdateMagnetAndSuperball();
 			}
@@ -1132,7 +1132,7 @@ public class GameManager : MonoBehaviour {
 				noOfTImesNonDefaultActivated++;
 			}
 		}
-		if(noOfTImesNonDefaultActivated >= 10 && DataManager.isGooglePlayAunthenticated)
+		if(noOfTImesNonDefaultActivated >= 10 && DataManager.isGooglePlayAuthenticated)
 		{
 			database.SetActive(true);
 			database.GetComponent<DBManager>().UpdateDataToServer();
@@ -1162,7 +1162,7 @@ public class GameManager : MonoBehaviour {
 		DataManager.isHomeClicked = true;
 		mainUI.SetActive(false);
 		menuUI.SetActive(true);
-		if(DataManager.isGooglePlayAunthenticated)
+		if(DataManager.isGooglePlayAuthenticated)
 		{
 			googleLoginButton.SetActive(false);
 		}

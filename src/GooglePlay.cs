@@ -71,7 +71,7 @@ public class GooglePlay : MonoBehaviour {
 
     private void OnConnectionResponse2(bool authenticated) {
         if (authenticated) {
-            DataManager.isGooglePlayAunthenticated = true;
+            DataManager.isGooglePlayAuthenticated = true;
             DataManager.googleID = PlayGamesPlatform.Instance.GetUserId();
             DataManager.googleName = PlayGamesPlatform.Instance.GetUserDisplayName();
 
@@ -112,13 +112,13 @@ public class GooglePlay : MonoBehaviour {
         // Authenticate calls run.
         DataManager.loginAttempt += 1;
         
-        if (DataManager.isGooglePlayAunthenticated == true) {
+        if (DataManager.isGooglePlayAuthenticated == true) {
             this.FadeOutLogo();
             return true;
         }
 
         if (DataManager.loginAttempt >= 3) {
-            DataManager.isGooglePlayAunthenticated = false;
+            DataManager.isGooglePlayAuthenticated = false;
             this.FadeOutLogo();
             return true;
         }
@@ -132,14 +132,14 @@ public class GooglePlay : MonoBehaviour {
 
     private void OnConnectionResponse(bool authenticated) {
         if (authenticated) {
-            DataManager.isGooglePlayAunthenticated = true;
+            DataManager.isGooglePlayAuthenticated = true;
             DataManager.googleID = PlayGamesPlatform.Instance.GetUserId();
             DataManager.googleName = PlayGamesPlatform.Instance.GetUserDisplayName();            
 
             this.FadeOutLogo();
 
         } else {
-            if (DataManager.isGooglePlayAunthenticated == false) {
+            if (DataManager.isGooglePlayAuthenticated == false) {
                 // A failure retries through ConnectToGoogle, which stops at the attempt limit.
                 ConnectToGoogle();
             }            

@@ -503,7 +503,7 @@ public class HighscoreUI : MonoBehaviour {
         this.btnFBLogin.SetActive(false);
 
         // Without Google sign-in the tab stays empty, since the request needs the Google ID.
-        if (DataManager.isGooglePlayAunthenticated == true) {
+        if (DataManager.isGooglePlayAuthenticated == true) {
             StartCoroutine(this.GetGoogleLeadersFromServer());
         }
     }

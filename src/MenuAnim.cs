@@ -175,7 +175,7 @@ public class MenuAnim : MonoBehaviour
 		EnablePlayButtons ();
 
 		// A signed-in player gets the fb object; otherwise the sign-in button stays available.
-		if (DataManager.isGooglePlayAunthenticated) {
+		if (DataManager.isGooglePlayAuthenticated) {
 			fb.SetActive (true);
 		} else {
 			btnGoogleLogin.SetActive (true);
@@ -203,7 +203,7 @@ public class MenuAnim : MonoBehaviour
 		// A failed sign-in changes nothing and leaves the sign-in button visible for another try.
 		if (authenticated) 
 		{
-			DataManager.isGooglePlayAunthenticated = true;
+			DataManager.isGooglePlayAuthenticated = true;
 			DataManager.googleID = PlayGamesPlatform.Instance.GetUserId();
 			DataManager.googleName = PlayGamesPlatform.Instance.GetUserDisplayName();
 			FBManger.Instance.ReloadFB();
@@ -218,7 +218,7 @@ public class MenuAnim : MonoBehaviour
 		// gone, so only the panels are swapped.
 		if (!DataManager.isHomeClicked) 
 		{
-			if (!DataManager.isGooglePlayAunthenticated) {
+			if (!DataManager.isGooglePlayAuthenticated) {
 				fbLoginButton.SetActive (false);
 			}
 			menuUI.SetActive (false);

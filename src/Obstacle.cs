@@ -81,7 +81,7 @@ public class Obstacle : MonoBehaviour
 
 				// A tree reached within 2.5 s of the previous one extends the combo. Otherwise the
 				// combo restarts at 1, unless the ball is in the snowman area.
-				if (DataManager.secondsAfterLastTreeAproached <= 2.5f) {
+				if (DataManager.secondsAfterLastTreeApproached <= 2.5f) {
 					DataManager.nofTreesPassed++;
 				} else {
 					if(!player.GetComponent<Player>().isPlayerInSnowMan())
@@ -95,21 +95,21 @@ public class Obstacle : MonoBehaviour
 				// 3 × 10 = 30.
 				int scoreAwarded = DataManager.nofTreesPassed * DataManager.scoreToAward;
 				DataManager.score += scoreAwarded;
-				DataManager.secondsAfterLastTreeAproached = 0;
+				DataManager.secondsAfterLastTreeApproached = 0;
 
 				ShowScore (this.transform.position, scoreAwarded);
 
 				// Equality checks, so the vibration and skin change happen only on the 3rd and 6th
 				// tree of a streak.
 				if (DataManager.nofTreesPassed == 3) {
-					if (DataManager.isVibtateActive == 1)
+					if (DataManager.isVibrateActive == 1)
 						Handheld.Vibrate ();
 					DataManager.ballState = 1;
 					player.GetComponent<Player> ().ChangeBallSkin ();
 				}
 
 				if (DataManager.nofTreesPassed == 6) {
-					if (DataManager.isVibtateActive == 1)
+					if (DataManager.isVibrateActive == 1)
 						Handheld.Vibrate ();
 					DataManager.ballState = 2;
 					player.GetComponent<Player> ().ChangeBallSkin ();

@@ -75,10 +75,10 @@ public class Player : MonoBehaviour
             if (Input.GetMouseButtonDown(0))
             {
                 if (dragPos.y < gameObject.transform.position.y &&
-                    !DataManager.isCustomizeWindowActive && !DataManager.isSettingWindowActice &&
-                    !DataManager.isGiftWindowActice && !DataManager.isGiftBoxOpeningFromGame &&
+                    !DataManager.isCustomizeWindowActive && !DataManager.isSettingWindowActive &&
+                    !DataManager.isGiftWindowActive && !DataManager.isGiftBoxOpeningFromGame &&
                     DataManager.isSplashScreenClosed && !DataManager.isHomeClicked &&
-                    !DataManager.isShopWindowActice && !DataManager.isSignRequiredUIOpened &&
+                    !DataManager.isShopWindowActive && !DataManager.isSignRequiredUIOpened &&
                     !DataManager.isQuitApplicationWindowActive)
                 {
                     isGameStarted = true;
@@ -118,7 +118,7 @@ public class Player : MonoBehaviour
                 StartCoroutine(WaitForFiveSeconds());
             }
         }
-        if (DataManager.secondsAfterLastTreeAproached > 2.5f && !isPlayerInSnowMan())
+        if (DataManager.secondsAfterLastTreeApproached > 2.5f && !isPlayerInSnowMan())
         {
             DataManager.nofTreesPassed = 1;
             ResetMovementSpeedToDefault();
@@ -268,7 +268,7 @@ public class Player : MonoBehaviour
     {
         if (other.tag == "Obstacle" && !DataManager.isSuperBallState)
         {
-            if (DataManager.isVibtateActive == 1)
+            if (DataManager.isVibrateActive == 1)
             {
                 Handheld.Vibrate();
             }
@@ -281,7 +281,7 @@ public class Player : MonoBehaviour
 
             if (!DataManager.isSuperBallState)
             {
-                if (DataManager.isVibtateActive == 1)
+                if (DataManager.isVibrateActive == 1)
                 {
                     Handheld.Vibrate();
                 }
@@ -365,7 +365,7 @@ public class Player : MonoBehaviour
         }
         DataManager.SaveData();
 
-        if (DataManager.isGooglePlayAunthenticated)
+        if (DataManager.isGooglePlayAuthenticated)
         {
 
             GooglePlay.AddScoreToLeaderBoard(DataManager.leaderBoardID, DataManager.bestScore);
@@ -402,7 +402,7 @@ public class Player : MonoBehaviour
         {
             yield return new WaitForSeconds(0.5f);
 
-            DataManager.secondsAfterLastTreeAproached += 0.5f;
+            DataManager.secondsAfterLastTreeApproached += 0.5f;
             localTimer += 0.5f;
             if (localTimer == 2)
             {

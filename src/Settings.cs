@@ -28,7 +28,7 @@ public class Settings : MonoBehaviour {
 		// indexes out of range.
 		muteMusicButton [DataManager.isMuteMusic].GetComponent<Image> ().color = blueColor;
 		muteSoundButton [DataManager.isMuteSound].GetComponent<Image> ().color = blueColor;
-		vibrationModeButton [DataManager.isVibtateActive].GetComponent<Image> ().color = blueColor;
+		vibrationModeButton [DataManager.isVibrateActive].GetComponent<Image> ().color = blueColor;
 
 		// Starting from zero alpha makes the fade-in visible each time the panel opens.
 		cg.alpha = 0;
@@ -101,19 +101,19 @@ public class Settings : MonoBehaviour {
 
 		MusicHolder.instance.PlaySound ("ButtonClick");
 
-		if (DataManager.isVibtateActive == 0) {
-			DataManager.isVibtateActive = 1;
+		if (DataManager.isVibrateActive == 0) {
+			DataManager.isVibrateActive = 1;
 			// One vibration is played only when vibration is turned on, as feedback for the new
 			// state.
 			Handheld.Vibrate ();
 		} else {
-			DataManager.isVibtateActive = 0;
+			DataManager.isVibrateActive = 0;
 		}
 
 		vibrationModeButton [0].GetComponent<Image> ().color = grayColor;
 		vibrationModeButton [1].GetComponent<Image> ().color = grayColor;
 
-		vibrationModeButton [DataManager.isVibtateActive].GetComponent<Image> ().color = blueColor;
+		vibrationModeButton [DataManager.isVibrateActive].GetComponent<Image> ().color = blueColor;
 
 	}
 

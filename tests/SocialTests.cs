@@ -37,10 +37,10 @@ public class SocialTests : GameTest
     {
         StartGame();
         Do("wait 6", "press btnGoogleLogin");
-        Assert.False(DataManager.isGooglePlayAunthenticated);
+        Assert.False(DataManager.isGooglePlayAuthenticated);
         Assert.Contains("button btnGoogleLogin\n", Screen);
         Do("google g1:Ann", "press btnGoogleLogin");
-        Assert.True(DataManager.isGooglePlayAunthenticated);
+        Assert.True(DataManager.isGooglePlayAuthenticated);
         Assert.Equal("Ann", DataManager.googleName);
         Assert.DoesNotContain("btnGoogleLogin", Screen);
     }
@@ -55,7 +55,7 @@ public class SocialTests : GameTest
         DataManager.coins = coins;
         Do("wait 6", "press btnShop", "google g1:Ann", "press btnSignIn", "wait 6");
         Assert.Equal("Game", Engine.SceneName);
-        Assert.True(DataManager.isGooglePlayAunthenticated);
+        Assert.True(DataManager.isGooglePlayAuthenticated);
         Assert.Equal("g1", DataManager.googleID);
         Do("press btnShop");
         Assert.Contains("text shopTxtCoins: 4321\n", Screen);

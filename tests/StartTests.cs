@@ -12,7 +12,7 @@ public class StartTests : GameTest
         StartGame("--google", "g1:Ann");
         Do("wait 6");
         Assert.Equal("Game", Engine.SceneName);
-        Assert.True(DataManager.isGooglePlayAunthenticated);
+        Assert.True(DataManager.isGooglePlayAuthenticated);
         foreach (string button in MenuButtons) Assert.Contains("button " + button + "\n", Screen);
         Assert.DoesNotContain("btnGoogleLogin", Screen);
     }
@@ -23,7 +23,7 @@ public class StartTests : GameTest
         StartGame();
         Do("wait 6");
         Assert.Equal("Game", Engine.SceneName);
-        Assert.False(DataManager.isGooglePlayAunthenticated);
+        Assert.False(DataManager.isGooglePlayAuthenticated);
         Assert.Equal(3, DataManager.loginAttempt);
         foreach (string button in MenuButtons) Assert.Contains("button " + button + "\n", Screen);
         Assert.Contains("button btnGoogleLogin\n", Screen);
