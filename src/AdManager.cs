@@ -296,7 +296,7 @@ public class AdManager : MonoBehaviour {
                 }
                 else
                 {
-                    customize.resetVadiable ();
+                    customize.ResetVideoAdClicked ();
                 }
                 // request for the next ad
                 RequestRewardBasedVideo();
@@ -311,7 +311,7 @@ public class AdManager : MonoBehaviour {
                 }
                 else
                 {
-                    customize.resetVadiable();
+                    customize.ResetVideoAdClicked();
                 }
                 // request for the next ad
                 RequestRewardBasedVideo();
@@ -326,7 +326,7 @@ public class AdManager : MonoBehaviour {
                 }
                 else
                 {
-                    customize.resetVadiable();
+                    customize.ResetVideoAdClicked();
                 }
                 // request for the next ad
                 RequestRewardBasedVideo();
@@ -341,7 +341,7 @@ public class AdManager : MonoBehaviour {
                 }
                 else
                 {
-                    customize.resetVadiable();
+                    customize.ResetVideoAdClicked();
                 }
                 // request for the next ad
                 RequestRewardBasedVideo();

@@ -93,7 +93,7 @@ public class Customize : MonoBehaviour
 
     private bool isContainerMoving;
 
-    private int tagetPos = -10;
+    private int targetPos = -10;
 
     private int pointer = 1;
 
@@ -191,7 +191,7 @@ public class Customize : MonoBehaviour
     /// </summary>
     private void ResetContainer()
     {
-        resetVadiable();
+        ResetVideoAdClicked();
         pointer = 0;
         ballContainer.SetActive(false);
         treeContainer.SetActive(false);
@@ -352,7 +352,7 @@ public class Customize : MonoBehaviour
             DataManager.isContainerMoving = true;
             if (endPos.x > startPos.x)
             {
-                // Position 0 is the left bound (first item visible); tagetPos is the right bound,
+                // Position 0 is the left bound (first item visible); targetPos is the right bound,
                 // -10 for balls and -16 for trees.
                 if (container.transform.position.x < 0f)
                 {
@@ -362,7 +362,7 @@ public class Customize : MonoBehaviour
                     pointer--;
                 }
             }
-            else if (container.transform.position.x > (float)tagetPos)
+            else if (container.transform.position.x > (float)targetPos)
             {
                 Vector3 position2 = container.transform.position;
                 position2.x -= 0.6f;
@@ -398,7 +398,7 @@ public class Customize : MonoBehaviour
         TreeButtonActivation();
         containerState = 1;
         // Right swipe bound for 9 trees.
-        tagetPos = -16;
+        targetPos = -16;
         TreeInfo(0);
     }
 
@@ -416,7 +416,7 @@ public class Customize : MonoBehaviour
         BallButtonActivation();
         containerState = 0;
         // Right swipe bound for 6 balls.
-        tagetPos = -10;
+        targetPos = -10;
         BallInfo(0);
     }
 
@@ -539,7 +539,7 @@ public class Customize : MonoBehaviour
         }
     }
 
-    public void resetVadiable()
+    public void ResetVideoAdClicked()
     {
         isDailyVideoAdClicked = false;
     }

@@ -77,20 +77,20 @@ public class FBManger : MonoBehaviour {
 		FB.API (query, HttpMethod.GET, GetFriendsID);
 	}
 
-	string frinedsID = string.Empty;
+	string friendsID = string.Empty;
 	List<object> facebookFriends;
 	void GetFriendsID(IGraphResult result){
-		IDictionary yourData = Json.Deserialize (result.RawResult) as IDictionary;
-		if (yourData == null || yourData ["data"] == null) {
+		IDictionary data = Json.Deserialize (result.RawResult) as IDictionary;
+		if (data == null || data ["data"] == null) {
 			return;
 		}
-		List<object> FBListIds = (List<object>)yourData["data"];
+		List<object> friendList = (List<object>)data["data"];
 
-		frinedsID = DataManager.facebookID + ",";
-		facebookFriends = (List<object>)yourData ["data"];
+		friendsID = DataManager.facebookID + ",";
+		facebookFriends = (List<object>)data ["data"];
 
-		foreach (object obj in FBListIds) {
-			frinedsID += ((Dictionary<string, object>)obj) ["id"] + ",";
+		foreach (object obj in friendList) {
+			friendsID += ((Dictionary<string, object>)obj) ["id"] + ",";
 		}
 		StartCoroutine (GetBestPlayerData());
 	}
@@ -102,7 +102,7 @@ public class FBManger : MonoBehaviour {
 		}
 	}
 
-	void GetPicture2(IGraphResult result){
+	void GetBestPlayerPicture(IGraphResult result){
 		((Behaviour)profilePic2).enabled = true;
 		fbBG.SetActive (true);
 		if (result.Error == null && result.Texture != null) {
@@ -123,7 +123,7 @@ public class FBManger : MonoBehaviour {
 		}
 	}
 
-	void DisplayName2(IResult result){
+	void DisplayBestPlayerName(IResult result){
 		if (result.Error != null) {
 		} else {
 			isRollingStarted = true;
@@ -199,7 +199,7 @@ public class FBManger : MonoBehaviour {
 
 
 		WWWForm form = new WWWForm ();
-		form.AddField ("data",frinedsID);
+		form.AddField ("data",friendsID);
 
 		WWW web = new WWW(DataManager.dataServerAddress+"get-fb-scores",form);
 		yield return web;
@@ -279,8 +279,8 @@ public class FBManger : MonoBehaviour {
 	}
 
 	void GetUserDetails(){
-		FB.API ("https://graph.facebook.com/" + fbID [pointer] + "/picture?type=square&height=128&width=128", HttpMethod.GET, GetPicture2);
-		FB.API ("https://graph.facebook.com/" + fbID [pointer] + "?fields=name,id", HttpMethod.GET, DisplayName2);
+		FB.API ("https://graph.facebook.com/" + fbID [pointer] + "/picture?type=square&height=128&width=128", HttpMethod.GET, GetBestPlayerPicture);
+		FB.API ("https://graph.facebook.com/" + fbID [pointer] + "?fields=name,id", HttpMethod.GET, DisplayBestPlayerName);
 	}
 
 	private string TrimString(string str){

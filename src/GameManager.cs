@@ -708,7 +708,7 @@ public class GameManager : MonoBehaviour {
 		{
 			DataManager.giftBoxInHand--;
 			DataManager.isGiftBoxOpeningFromGame = true;
-			GilftClick();
+			GiftClick();
 		}
 	}
 
@@ -1068,7 +1068,7 @@ public class GameManager : MonoBehaviour {
 		}
 	}
 
-	public void GilftClick(){
+	public void GiftClick(){
 		MusicHolder.instance.PlaySound("ButtonClick");
 		if(!DataManager.isGiftWindowActive)
 		{
@@ -1092,7 +1092,7 @@ public class GameManager : MonoBehaviour {
 			if(DataManager.isGiftBoxOpeningFromGame && DataManager.giftBoxInHand > 0)
 			{
 				DataManager.giftBoxInHand--;
-				GilftClick();
+				GiftClick();
 			}
 			else
 			{
@@ -1118,21 +1118,21 @@ public class GameManager : MonoBehaviour {
 
 	public void CheckAndUnlock10ThemeActivation()
 	{
-		int noOfTImesNonDefaultActivated = 0;
+		int noOfTimesNonDefaultActivated = 0;
 		// Counts unlocked non-default balls and trees, skipping index 0. Ten means all five of
 		// each, and only then is the data pushed to the server for a signed-in player.
 		for(int i = 1; i < 6; i++)
 		{
 			if(DataManager.arrBallsActivated[i] == 1)
 			{
-				noOfTImesNonDefaultActivated++;
+				noOfTimesNonDefaultActivated++;
 			}
 			if(DataManager.arrTreesActivated[i] == 1)
 			{
-				noOfTImesNonDefaultActivated++;
+				noOfTimesNonDefaultActivated++;
 			}
 		}
-		if(noOfTImesNonDefaultActivated >= 10 && DataManager.isGooglePlayAuthenticated)
+		if(noOfTimesNonDefaultActivated >= 10 && DataManager.isGooglePlayAuthenticated)
 		{
 			database.SetActive(true);
 			database.GetComponent<DBManager>().UpdateDataToServer();

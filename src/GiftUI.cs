@@ -68,7 +68,7 @@ public class GiftUI : MonoBehaviour {
 
     private IEnumerator CloseWindow() {
         yield return new WaitForSeconds(1f);
-        gm.GilftClick();
+        gm.GiftClick();
     }
 
     void Update() {

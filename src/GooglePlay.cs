@@ -33,7 +33,7 @@ public class GooglePlay : MonoBehaviour {
         });
     }
 
-    public static void ShowLeaderBoarsdUI() {
+    public static void ShowLeaderboardUI() {
         Social.ShowLeaderboardUI();
     }
 
@@ -65,11 +65,11 @@ public class GooglePlay : MonoBehaviour {
         PlayGamesPlatform.Activate();
 
         Social.localUser.Authenticate((bool success) => {
-            this.OnConnectionResponse2(success);
+            this.OnLoginResponse(success);
         });
     }
 
-    private void OnConnectionResponse2(bool authenticated) {
+    private void OnLoginResponse(bool authenticated) {
         if (authenticated) {
             DataManager.isGooglePlayAuthenticated = true;
             DataManager.googleID = PlayGamesPlatform.Instance.GetUserId();

@@ -49,7 +49,7 @@ public class HighscoreUI : MonoBehaviour {
 
     private int friendsCount;
     private List<object> facebookFriends;
-    private string frinedsID = string.Empty;
+    private string friendsID = string.Empty;
 
     private string[] fbID;
     private string[] fbScore;
@@ -214,11 +214,11 @@ public class HighscoreUI : MonoBehaviour {
         List<System.Object> friendList = (List<System.Object>)data["data"];
         // Builds a comma list that starts with the player's own ID and ends with a trailing comma,
         // e.g. "me,a,b,".
-        this.frinedsID = DataManager.facebookID + ",";
+        this.friendsID = DataManager.facebookID + ",";
         this.facebookFriends = (List<System.Object>)data["data"];
 
         foreach (var friend in friendList) {
-            this.frinedsID += (friend as Dictionary<string, object>)["id"] + ",";
+            this.friendsID += (friend as Dictionary<string, object>)["id"] + ",";
         }
 
         StartCoroutine(this.GetFriendsScoreFromServer());
@@ -232,7 +232,7 @@ public class HighscoreUI : MonoBehaviour {
         this.yPos = 1000;
 
         WWWForm form = new WWWForm();
-        form.AddField("data", this.frinedsID);
+        form.AddField("data", this.friendsID);
         
 
         WWW www = new WWW(DataManager.dataServerAddress + "get-fb-scores", form);

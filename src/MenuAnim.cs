@@ -193,12 +193,12 @@ public class MenuAnim : MonoBehaviour
 		PlayGamesPlatform.InitializeInstance(config);
 		PlayGamesPlatform.Activate();
 		Social.localUser.Authenticate((bool success) => {
-			OnConnectionResponse2(success);
+			OnLoginResponse(success);
 			return;
 		});
 	}
 
-	private void OnConnectionResponse2(bool authenticated)
+	private void OnLoginResponse(bool authenticated)
 	{
 		// A failed sign-in changes nothing and leaves the sign-in button visible for another try.
 		if (authenticated) 

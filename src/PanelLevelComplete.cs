@@ -13,8 +13,8 @@ public class PanelLevelComplete : MonoBehaviour {
 	public Image progressImage;
 	public GameManager gm;
 	public GameObject buttonContainer;
-	private bool riviveButtonClicked= false;
-	private bool restartButtonclicked= false;
+	private bool reviveButtonClicked= false;
+	private bool restartButtonClicked= false;
 	private int numberOfTimesReviveTried = 0;
 	private int numberOfTimesRestartTried = 0;
 
@@ -38,7 +38,7 @@ public class PanelLevelComplete : MonoBehaviour {
 		if (DataManager.isStoreClickedToGetCoin)
 			yield break;
 
-		if(riviveButtonClicked || restartButtonclicked)
+		if(reviveButtonClicked || restartButtonClicked)
 			yield break;
 
 		if (DataManager.isReviveUsed) {
@@ -59,8 +59,8 @@ public class PanelLevelComplete : MonoBehaviour {
 	{
 		DataManager.isVideoAdStartedPlaying = false;
 		DataManager.isInterstitialAdStartedPlaying = false;
-		riviveButtonClicked = false;
-		restartButtonclicked = false;
+		reviveButtonClicked = false;
+		restartButtonClicked = false;
 		Vector2 size = progressImage.GetComponent<RectTransform> ().sizeDelta;
 
 		size.x = 2;
@@ -72,7 +72,7 @@ public class PanelLevelComplete : MonoBehaviour {
 	public void RestartClicked()
 	{
 		DataManager.isRestartButtonClicked = true;
-		restartButtonclicked = true;
+		restartButtonClicked = true;
 		buttonContainer.SetActive (false);
 		numberOfTimesRestartTried = 0;
 
@@ -130,7 +130,7 @@ public class PanelLevelComplete : MonoBehaviour {
 			if (AdManager.Instance.isInterstitialAdLoaded ()) 
 			{
 				AdManager.Instance.ShowInterstitial ();
-				StartCoroutine(CheckInterstitialStruck());
+				StartCoroutine(CheckInterstitialStuck());
 				yield break;
 			}
 
@@ -145,7 +145,7 @@ public class PanelLevelComplete : MonoBehaviour {
 	public void ReviveClicked()
 	{
 		DataManager.isReviveButtonClicked = true;
-		riviveButtonClicked = true;
+		reviveButtonClicked = true;
 		// Marks the revive as used before the ad shows, so the countdown coroutine stops and
 		// cannot trigger a restart.
 		DataManager.isReviveUsed = true;
@@ -174,7 +174,7 @@ public class PanelLevelComplete : MonoBehaviour {
 			{
 				DataManager.videoAdStatus = 0;
 				AdManager.Instance.ShowRewardBasedVideo();
-				StartCoroutine(CheckVideoStruck());
+				StartCoroutine(CheckVideoStuck());
 				yield break;
 			} else if(numberOfTimesReviveTried > 20) {
 				gm.Restart ();
@@ -189,7 +189,7 @@ public class PanelLevelComplete : MonoBehaviour {
 	/// If the video has not reported that it started playing within 3 s, the game restarts instead
 	/// of hanging.
 	/// </summary>
-	private IEnumerator CheckVideoStruck()
+	private IEnumerator CheckVideoStuck()
 	{
 		yield return new WaitForSeconds (3f);
 		if (!DataManager.isVideoAdStartedPlaying) {
@@ -197,7 +197,7 @@ public class PanelLevelComplete : MonoBehaviour {
 		}
 	}
 
-	private IEnumerator CheckInterstitialStruck()
+	private IEnumerator CheckInterstitialStuck()
 	{
 		yield return new WaitForSeconds (3f);
 		if (!DataManager.isInterstitialAdStartedPlaying) {

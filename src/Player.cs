@@ -115,7 +115,7 @@ public class Player : MonoBehaviour
             if (!DataManager.isSpeedBreakerMode)
             {
                 isSpeedIncrementStarted = true;
-                StartCoroutine(WaitForFiveSeconds());
+                StartCoroutine(WaitForHalfSecond());
             }
         }
         if (DataManager.secondsAfterLastTreeApproached > 2.5f && !isPlayerInSnowMan())
@@ -149,7 +149,7 @@ public class Player : MonoBehaviour
         }
         return false;
     }
-    IEnumerator WaitForFiveSeconds()
+    IEnumerator WaitForHalfSecond()
     {
         yield return new WaitForSeconds(0.5f);
 
@@ -257,10 +257,10 @@ public class Player : MonoBehaviour
         {
             rotationSpeed += 0.3f * Time.deltaTime;
         }
-        float targetVelocityy = targetVelocity.y * movementSpeed;
-        velocity.y = Mathf.SmoothDamp(velocity.y, targetVelocityy, ref velocityYSmoothing, 0.1f);
-        float targetVelocityD = targetVelocity.x * rotationSpeed;
-        velocity.x = Mathf.SmoothDamp(velocity.x, targetVelocityD, ref velocityXSmoothing, 0.3f);
+        float targetVelocityY = targetVelocity.y * movementSpeed;
+        velocity.y = Mathf.SmoothDamp(velocity.y, targetVelocityY, ref velocityYSmoothing, 0.1f);
+        float targetVelocityX = targetVelocity.x * rotationSpeed;
+        velocity.x = Mathf.SmoothDamp(velocity.x, targetVelocityX, ref velocityXSmoothing, 0.3f);
         // velocity is a step per frame at 60 frames a second, scaled to this frame's length.
         transform.Translate(velocity * Time.deltaTime * 60f);
     }

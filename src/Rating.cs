@@ -17,7 +17,7 @@ public class Rating : MonoBehaviour {
         LeanTween.scale(container, new Vector3(1f, 1f, 1f), 0.3f).setEase(LeanTweenType.easeOutBack);
        
 	}
-    public void ShowTanksMessage()
+    public void ShowThanksMessage()
     {
         txtThanks.gameObject.SetActive(true);
         StartCoroutine(CloseWindow());

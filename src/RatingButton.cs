@@ -32,7 +32,7 @@ public class RatingButton : MonoBehaviour {
 		DataManager.SavePlayerRating ();
 
 		//call thank's message
-		ratingClass.ShowTanksMessage();
+		ratingClass.ShowThanksMessage();
 
 	}
 

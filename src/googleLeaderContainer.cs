@@ -50,7 +50,7 @@ public class googleLeaderContainer : MonoBehaviour {
             // Runs in the same frame as the release above, reading isMouseMoved before the next
             // press resets it.
             if (Input.GetMouseButtonUp(0) && this.isMouseMoved == false) {
-                GooglePlay.ShowLeaderBoarsdUI();
+                GooglePlay.ShowLeaderboardUI();
 
             }
         }
