@@ -182,7 +182,7 @@ public class Customize : MonoBehaviour
 
     private void OnCompleteFadeOut()
     {
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     /// <summary>
@@ -362,7 +362,7 @@ public class Customize : MonoBehaviour
                     pointer--;
                 }
             }
-            else if (container.transform.position.x > (float)targetPos)
+            else if (container.transform.position.x > targetPos)
             {
                 Vector3 position2 = container.transform.position;
                 position2.x -= 0.6f;
@@ -497,10 +497,9 @@ public class Customize : MonoBehaviour
             {
                 continue;
             }
-            GameObject[] array = arrObstacles;
-            foreach (GameObject gameObject in array)
+            foreach (GameObject obstacle in arrObstacles)
             {
-                gameObject.GetComponent<Obstacle>().tree.GetComponent<SpriteRenderer>().sprite = gm.treeSprites[DataManager.activeTreeIndex];
+                obstacle.GetComponent<Obstacle>().tree.GetComponent<SpriteRenderer>().sprite = gm.treeSprites[DataManager.activeTreeIndex];
             }
         }
     }

@@ -97,13 +97,13 @@ public class FBManger : MonoBehaviour {
 		
 	void GetPicture(IGraphResult result){
 		if (result.Error == null && result.Texture != null) {
-			((Behaviour)profilePic).enabled = true;
+			profilePic.enabled = true;
 			profilePic.sprite = Sprite.Create(result.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
 		}
 	}
 
 	void GetBestPlayerPicture(IGraphResult result){
-		((Behaviour)profilePic2).enabled = true;
+		profilePic2.enabled = true;
 		fbBG.SetActive (true);
 		if (result.Error == null && result.Texture != null) {
 			profilePic2.sprite = Sprite.Create(result.Texture, new Rect(0, 0, 128, 128), new Vector2(0, 0));
@@ -111,7 +111,7 @@ public class FBManger : MonoBehaviour {
 	}
 
 	void DisplayName(IResult result){
-		((Behaviour)profileName).enabled = true;
+		profileName.enabled = true;
 		if (result.Error != null) {
 		} else {
 			profileName.text = "Welcome, " + result.ResultDictionary ["name"].ToString ();

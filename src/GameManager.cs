@@ -488,7 +488,7 @@ public class GameManager : MonoBehaviour {
 		Vector3 pos = player.transform.position;
 		pos.y -= 20;
 		pos.x = 0;
-		DataManager.snowMan = Instantiate(snowmanPrefab, pos, Quaternion.identity) as GameObject;
+		DataManager.snowMan = Instantiate(snowmanPrefab, pos, Quaternion.identity);
 		DataManager.snowMan.transform.parent = GameObjectContainer.transform;
 		RemoveTreeFromSnowManArea();
 	}
@@ -530,16 +530,16 @@ public class GameManager : MonoBehaviour {
 	{
 		if(DataManager.ballState == 1) // Yellow
 		{
-			txtScore.GetComponent<Text>().color = textSpecialColors[0];
+			txtScore.color = textSpecialColors[0];
 		}
 		else if(DataManager.ballState == 2) // Red
 		{
-			txtScore.GetComponent<Text>().color = textSpecialColors[1];
+			txtScore.color = textSpecialColors[1];
 		}
 		else
 		{
 			// activeBallIndex indexes textColors, which has 6 entries, so it must be 0 to 5.
-			txtScore.GetComponent<Text>().color = textColors[DataManager.activeBallIndex];
+			txtScore.color = textColors[DataManager.activeBallIndex];
 		}
 	}
 
@@ -640,7 +640,7 @@ public class GameManager : MonoBehaviour {
 
 		// Two ground tiles are placed at y - 7 and y - 19.78. Each queue gets one placeholder tree
 		// and coin container per ground, keeping the three queues the same length.
-		GameObject go = Instantiate(ground) as GameObject;
+		GameObject go = Instantiate(ground);
 		// Initialise Queues
 		changeGroundBGColor(go);
 		DataManager.queueGrounds.Enqueue(go);
@@ -651,7 +651,7 @@ public class GameManager : MonoBehaviour {
 		pos.y -= 7;
 		go.transform.position = pos;
 
-		go = Instantiate(ground) as GameObject;
+		go = Instantiate(ground);
 		changeGroundBGColor(go);
 		DataManager.queueGrounds.Enqueue(go);
 		DataManager.queueTreeContainer.Enqueue(new GameObject());

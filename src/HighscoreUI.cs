@@ -282,7 +282,7 @@ public class HighscoreUI : MonoBehaviour {
     }
 
     void GetUserDetails() {
-        this.HighScoreBox = Instantiate(this.HighscoreBoxPrefab, this.container.transform) as GameObject;
+        this.HighScoreBox = Instantiate(this.HighscoreBoxPrefab, this.container.transform);
         // Rows are built one at a time: GetPicture advances pointer and builds the next, so every
         // row after the first waits on the previous picture reply.
         this.topPlayers[this.pointer] = this.HighScoreBox;
@@ -349,8 +349,7 @@ public class HighscoreUI : MonoBehaviour {
             
         } else {
             if (box != null) {
-                string str = string.Empty;
-                str = result.ResultDictionary["name"].ToString();
+                string str = result.ResultDictionary["name"].ToString();
                 // Names longer than 16 characters are cut to 16 with "..." appended.
                 if (str.Length > 16) {
                     str = str.Substring(0, 16);
@@ -444,7 +443,7 @@ public class HighscoreUI : MonoBehaviour {
 
     private void fillGoogleData() {
         for (int i = 0; i < googleCount.Length; i++) {
-            this.LeaderBox = Instantiate(this.LeaderBoxPrefab, this.googleLeaderContainer.transform) as GameObject;
+            this.LeaderBox = Instantiate(this.LeaderBoxPrefab, this.googleLeaderContainer.transform);
             this.googleTopPlayers[i] = this.LeaderBox;
 
             Vector3 pos = this.LeaderBox.GetComponent<RectTransform>().position;
@@ -456,8 +455,7 @@ public class HighscoreUI : MonoBehaviour {
 
             this.LeaderBox.GetComponent<Highscore>().txtNumber.text = this.googleCount[i];
 
-            string str = string.Empty;
-            str = this.googleName[i];
+            string str = this.googleName[i];
             if (str.Length > 16) {
                 str = str.Substring(0, 16);
                 str += "...";

@@ -28,12 +28,12 @@ public class ObstacleSpawning : MonoBehaviour
 		DataManager.noOfGroundsGenerated++;
 
 		// The tree count grows by one per ground generated. Once it passes the maximum it becomes
-		// random in [10, maximum); int Range excludes the maximum.
+		// random in [minimum, maximum); int Range excludes the maximum.
 		amountOfObstacles = DataManager.minimumNumberOfTrees + DataManager.noOfGroundsGenerated;
 
 		if (amountOfObstacles > DataManager.maximumNumberOfTrees) 
 		{
-			amountOfObstacles = UnityEngine.Random.Range (10, DataManager.maximumNumberOfTrees);
+			amountOfObstacles = UnityEngine.Random.Range (DataManager.minimumNumberOfTrees, DataManager.maximumNumberOfTrees);
 		} 
 
 		arrObstacles = new GameObject[amountOfObstacles];

@@ -46,8 +46,8 @@ public class Player : MonoBehaviour
         score = 0f;
         originalMovementSpeed = movementSpeed;
         originalRotationSpeed = rotationSpeed;
-        skin.GetComponent<Animator>().runtimeAnimatorController = GetComponent<Player>().spritePlayerAnim[DataManager.activeBallIndex];
-        skin.GetComponent<SpriteRenderer>().sprite = GetComponent<Player>().spritePlayerSkin[DataManager.activeBallIndex];
+        skin.GetComponent<Animator>().runtimeAnimatorController = spritePlayerAnim[DataManager.activeBallIndex];
+        skin.GetComponent<SpriteRenderer>().sprite = spritePlayerSkin[DataManager.activeBallIndex];
         GetComponent<TrailRenderer>().material = gm.ballMaterials[DataManager.activeBallIndex];
 
         yellowTrail.SetActive(false);
@@ -123,7 +123,6 @@ public class Player : MonoBehaviour
             DataManager.nofTreesPassed = 1;
             ResetMovementSpeedToDefault();
         }
-        float screenmidPos = Screen.width / 2;
         Vector3 screenPos = Camera.main.WorldToScreenPoint(transform.position);
 
         if (screenPos.x < 0 || screenPos.x > Screen.width)
@@ -302,7 +301,7 @@ public class Player : MonoBehaviour
 
             Vector3 cameraPos =Camera.main.transform.position;
             cameraPos.z = -2;
-            GameObject goalEffect = (GameObject)Instantiate(goalEffectPrefab, cameraPos, Quaternion.identity,Camera.main.transform);
+            GameObject goalEffect = Instantiate(goalEffectPrefab, cameraPos, Quaternion.identity,Camera.main.transform);
             Destroy(goalEffect, 1f);
             GiveGift();
 
@@ -439,13 +438,13 @@ public class Player : MonoBehaviour
             GetComponent<SphereCollider>().radius = 0.5f;
             if (DataManager.ballState == 1)
             {
-                skin.GetComponent<SpriteRenderer>().sprite = GetComponent<Player>().spritePlayerSkin[6];
-                skin.GetComponent<Animator>().runtimeAnimatorController = GetComponent<Player>().spritePlayerAnim[6];
+                skin.GetComponent<SpriteRenderer>().sprite = spritePlayerSkin[6];
+                skin.GetComponent<Animator>().runtimeAnimatorController = spritePlayerAnim[6];
             }
             else if (DataManager.ballState == 2)
             {
-                skin.GetComponent<SpriteRenderer>().sprite = GetComponent<Player>().spritePlayerSkin[7];
-                skin.GetComponent<Animator>().runtimeAnimatorController = GetComponent<Player>().spritePlayerAnim[7];
+                skin.GetComponent<SpriteRenderer>().sprite = spritePlayerSkin[7];
+                skin.GetComponent<Animator>().runtimeAnimatorController = spritePlayerAnim[7];
             }
         }
         else
@@ -454,8 +453,8 @@ public class Player : MonoBehaviour
             GetComponent<SphereCollider>().radius = 0.2f;
             if (DataManager.ballState == 1)
             {
-                skin.GetComponent<SpriteRenderer>().sprite = GetComponent<Player>().spritePlayerSkin[6];
-                skin.GetComponent<Animator>().runtimeAnimatorController = GetComponent<Player>().spritePlayerAnim[6];
+                skin.GetComponent<SpriteRenderer>().sprite = spritePlayerSkin[6];
+                skin.GetComponent<Animator>().runtimeAnimatorController = spritePlayerAnim[6];
                 GetComponent<TrailRenderer>().material = gm.specialBallMaterials[0];
                 yellowTrail.SetActive(true);
                 redTrail.SetActive(false);
@@ -464,8 +463,8 @@ public class Player : MonoBehaviour
             }
             else if (DataManager.ballState == 2)
             {
-                skin.GetComponent<SpriteRenderer>().sprite = GetComponent<Player>().spritePlayerSkin[7];
-                skin.GetComponent<Animator>().runtimeAnimatorController = GetComponent<Player>().spritePlayerAnim[7];
+                skin.GetComponent<SpriteRenderer>().sprite = spritePlayerSkin[7];
+                skin.GetComponent<Animator>().runtimeAnimatorController = spritePlayerAnim[7];
                 GetComponent<TrailRenderer>().material = gm.specialBallMaterials[1];
                 yellowTrail.SetActive(false);
                 superTrail.SetActive(false);
@@ -474,8 +473,8 @@ public class Player : MonoBehaviour
             }
             else if (DataManager.gameModeState == 0 || DataManager.gameModeState == 1 || DataManager.gameModeState == 2)
             {
-                skin.GetComponent<SpriteRenderer>().sprite = GetComponent<Player>().spritePlayerSkin[DataManager.activeBallIndex];
-                skin.GetComponent<Animator>().runtimeAnimatorController = GetComponent<Player>().spritePlayerAnim[DataManager.activeBallIndex];
+                skin.GetComponent<SpriteRenderer>().sprite = spritePlayerSkin[DataManager.activeBallIndex];
+                skin.GetComponent<Animator>().runtimeAnimatorController = spritePlayerAnim[DataManager.activeBallIndex];
                 GetComponent<TrailRenderer>().material = gm.ballMaterials[DataManager.activeBallIndex];
                 yellowTrail.SetActive(false);
                 redTrail.SetActive(false);

@@ -23,7 +23,7 @@ public class SpawnGround : MonoBehaviour {
 			// rotation.
 			Vector3 spawnPosition = new Vector3 (transform.parent.position.x, transform.parent.position.y - 25, transform.parent.position.z);
 
-			GameObject go = Instantiate (gm.ground, spawnPosition, transform.parent.rotation) as GameObject;
+			GameObject go = Instantiate (gm.ground, spawnPosition, transform.parent.rotation);
 
 			// Modes 1 and 2 use fixed materials 6 and 7; mode 0 uses the chosen background.
 			if(DataManager.gameModeState == 0){
