@@ -31,7 +31,7 @@ public class HighscoreUI : MonoBehaviour {
 
     public FBManger fbManager;
 
-    //For scoll container.
+    //For scroll container.
     private GameObject[] topPlayers;
     private Vector3 startPos;
     private Vector3 endPos;
